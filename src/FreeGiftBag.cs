@@ -1,0 +1,82 @@
+using UnityEngine;
+
+/// <summary>
+/// Daily free gift button; after each close it comes back 20 seconds later, up to five closes per
+/// day.
+/// </summary>
+public class FreeGiftBag : MonoBehaviour {
+	public GameObject m_FreegiftbagBtn;
+	public GameObject m_GetPropsBg;
+	public GameObject m_OkBtn;
+	public GameObject m_CoverLayer;
+	public GameObject m_CloseBtn;
+
+	private bool mIsCloseFreegiftbag;
+	private float mTime;
+	private int mClicks = 0;
+	void Start () {
+		mClicks = CryptoPrefs.GetInt("Numberoffreegiftpackagesavailable", 0);
+		m_GetPropsBg.SetActive(false);
+		m_CoverLayer.SetActive(false);
+	   int year=  CryptoPrefs.GetInt ("GetfreeProps_Year", 2000);
+	   int month = CryptoPrefs.GetInt ("GetfreeProps_Month", 1);
+	   int day = CryptoPrefs.GetInt ("GetfreeProps_Day", 1);
+		
+		System.DateTime begintime  = new System.DateTime(year,month,day);
+
+		System.DateTime endtime = System.DateTime.Now;
+		// Any day other than the stored one resets the close count and stores today.
+		if (begintime.Date != endtime.Date) {
+			gameObject.SetActive(true);
+			
+			mClicks = 0;
+			CryptoPrefs.SetInt("Numberoffreegiftpackagesavailable", 0);
+			CryptoPrefs.SetInt ("GetfreeProps_Year", endtime.Year);
+			CryptoPrefs.SetInt ("GetfreeProps_Month", endtime.Month);
+			CryptoPrefs.SetInt ("GetfreeProps_Day", endtime.Day);
+			CryptoPrefs.Save();
+		}
+	}
+
+	void Update () {
+		// At five closes the button stays hidden until the date changes.
+		if (mClicks < 5 && mIsCloseFreegiftbag) {
+			mTime += Time.deltaTime;
+			if (mTime > 20.0f) {
+				m_FreegiftbagBtn.SetActive(true);
+				mIsCloseFreegiftbag = false;
+				mTime = 0.0f;
+			}
+		}
+	}
+
+	public void OnFreegiftbag () {
+		m_GetPropsBg.SetActive(true);
+		m_CoverLayer.SetActive(true);
+	}
+
+	public void OnOkBtn () {
+		AdManager.ShowAwardedAd(() => {
+			// Restores time scale in case the ad paused the game, before granting one of item 1
+			// and item 2.
+			Time.timeScale = 1.0f;
+			ItemMgr.mInstance.AddItem(1, 1);
+			ItemMgr.mInstance.AddItem(2, 1);
+		}, null, false);
+	}
+
+	public void CloseFreegiftbag() {
+		mIsCloseFreegiftbag  = true;
+		m_CoverLayer.SetActive(false);
+		m_FreegiftbagBtn.SetActive(false);
+		mClicks ++;
+		CryptoPrefs.SetInt("Numberoffreegiftpackagesavailable", mClicks);
+		CryptoPrefs.Save();
+		
+	}
+
+	public void OnCloseBtn() {
+		m_GetPropsBg.SetActive(false);
+		m_CoverLayer.SetActive(false);
+	}
+}

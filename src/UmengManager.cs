@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class UmengManager : MonoBehaviour 
+{
+	void Awake()
+	{
+		// Kept across scene loads so pause and resume still reach analytics.
+		DontDestroyOnLoad(gameObject);
+	}
+	void OnApplicationPause(bool isPause)
+	{
+		if (isPause)
+		{
+			Umeng.Analytics.onPause();	
+		}
+		else
+		{
+			Umeng.Analytics.onResume();
+		}
+	}
+	void OnApplicationQuit()
+	{
+		Umeng.Analytics.onKillProcess();
+	}
+}

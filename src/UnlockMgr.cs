@@ -1,0 +1,98 @@
+using UnityEngine;
+using System.Collections.Generic;
+using StaticData;
+using StaticData.Data;
+
+
+public class UnlockMgr : MonoBehaviour 
+{
+	//安装guid指定解锁标志，如果在游戏中变化后，可发送消息“LockStateChanged”进行监听
+	private Dictionary<ushort, bool> mUnlockStateDic = new Dictionary<ushort, bool>();
+
+	private static UnlockMgr mInstance = null;
+
+    // Use this for initialization
+	void Awake()
+	{
+		mInstance = this;
+	}
+	void Start()
+	{
+		// Deferred by 0.1 s, so until it runs every IsUnlocked call returns false.
+		Invoke("_UpdateLockStates", 0.1f);
+	}
+
+	private void _UpdateLockStates()
+	{
+        foreach (KeyValuePair<ushort, LockData> kv in StaticDataMgr.mInstance.mLockDataMap)
+		{
+            LockData itemData = kv.Value;
+			// The first time an ID is seen, its state is only recorded and no LockStateChanged
+			// fires.
+			if (!mUnlockStateDic.ContainsKey(itemData.mID))
+			{
+				mUnlockStateDic.Add(itemData.mID, (GlobalData.StarCount >= itemData.mNeedStarCount));
+			}
+			else
+			{
+				bool oldStatus = mUnlockStateDic[itemData.mID];
+				bool curStatus = GlobalData.StarCount >= itemData.mNeedStarCount;
+				// The event fires only when a lock actually flips, and it carries that lock's
+				// LockData.
+				if(oldStatus != curStatus)
+				{
+					mUnlockStateDic[itemData.mID] = curStatus;
+					EventMgr.FireEvent("LockStateChanged", itemData);
+				}
+			}
+		}
+	}
+
+	public static void UpdateLockStates()
+	{
+        if (mInstance != null)
+        {
+            mInstance._UpdateLockStates();
+        }
+	}
+
+	public static bool IsUnlocked(ushort lockID)
+	{
+		bool res = false;
+		// Unknown IDs and a missing instance both read as locked.
+		if(mInstance != null)
+		if(mInstance.mUnlockStateDic.ContainsKey(lockID))
+			res = mInstance.mUnlockStateDic[lockID];
+
+		return res;
+	}
+
+    /// <summary>
+    /// Returns the locked ELT_Level lock with the smallest mLockParam1 in (startLevel_Exclude,
+    /// endLevel_Include], or null. With start 5 and locked entries at 6 and 8, it returns 6.
+    /// </summary>
+    public static LockData GetNextLevelLockData(ushort startLevel_Exclude, ushort endLevel_Include = 10000)
+    {
+        LockData nextLevelInfo = null;
+        foreach (KeyValuePair<ushort, LockData> kv in StaticDataMgr.mInstance.mLockDataMap)
+        {
+            LockData itemData = kv.Value;
+            if (itemData.mLockType != GlobalDefine.ELockType.ELT_Level)
+                continue;
+            if (itemData.mLockParam1 <= startLevel_Exclude || itemData.mLockParam1 > endLevel_Include)
+                continue;
+            if (!IsUnlocked(itemData.mID))
+            {
+                if (null == nextLevelInfo)
+                {
+                    nextLevelInfo = itemData;
+                }
+                else if (itemData.mLockParam1 < nextLevelInfo.mLockParam1)
+                {
+                    nextLevelInfo = itemData;
+                }
+            }
+        }
+        return nextLevelInfo;
+    }
+}
