@@ -1,0 +1,53 @@
+// Plain stand-in for Unity's EventSystem: enough to tell whether the pointer is over a raycast target of the UI.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+	public class UIBehaviour : MonoBehaviour { }
+
+	public class BaseEventData { public BaseEventData(EventSystem eventSystem) { } }
+
+	public class PointerEventData : BaseEventData
+	{
+		public Vector2 position;
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+	}
+
+	public struct RaycastResult
+	{
+		public GameObject gameObject;
+		public float distance;
+	}
+
+	public class EventSystem : UIBehaviour
+	{
+		public static EventSystem current { get; set; }
+
+		void OnEnable() { current = this; }
+		void OnDisable() { if (current == this) current = null; }
+
+		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
+		public bool IsPointerOverGameObject(int pointerId)
+		{
+			var results = new List<RaycastResult>();
+			RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, results);
+			return results.Count > 0;
+		}
+
+		// Overlay canvases: a Graphic's world corners are screen pixels.
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+		{
+			raycastResults.Clear();
+			var corners = new Vector3[4];
+			foreach (UI.Graphic g in FindObjectsOfType<UI.Graphic>())
+			{
+				var rt = g.transform as RectTransform;
+				if (!g.raycastTarget || rt == null || g.GetComponentInParent<Canvas>() == null) continue;
+				rt.GetWorldCorners(corners);
+				Vector2 p = eventData.position;
+				if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y)
+					raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
+			}
+		}
+	}
+}

@@ -1,0 +1,47 @@
+// Plain stand-in for Unity's UnityEngine.Events (UnityAction, UnityEvent): a list of listeners called in order.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	public abstract class UnityEventBase
+	{
+		protected List<Delegate> mCalls = new List<Delegate>();
+		public void RemoveAllListeners() { mCalls.Clear(); }
+		public int listenerCount { get { return mCalls.Count; } }
+		protected void Add(Delegate d) { mCalls.Add(d); }
+		protected void Remove(Delegate d) { mCalls.Remove(d); }
+		protected Delegate[] Calls() { return mCalls.ToArray(); }
+
+		// A cloned component gets its own copy of the event (listeners known so far kept), as a copied Unity object does.
+		internal static T Own<T>(ref T ev, ref int owner, Object obj) where T : UnityEventBase
+		{
+			if (owner != obj.GetInstanceID())
+			{
+				var c = (T)ev.MemberwiseClone();
+				c.mCalls = new List<Delegate>(ev.mCalls);
+				ev = c;
+				owner = obj.GetInstanceID();
+			}
+			return ev;
+		}
+	}
+
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { Add(call); }
+		public void RemoveListener(UnityAction call) { Remove(call); }
+		public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
+	}
+
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
+		public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
+	}
+}

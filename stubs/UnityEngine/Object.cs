@@ -1,0 +1,164 @@
+// Plain stand-in for Unity's object model (UnityEngine.Object): destroyed objects compare equal to null,
+// Instantiate deep-clones a GameObject hierarchy and remaps the references inside it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
+	public class Object
+	{
+		internal bool mDestroyed;
+		string mName = "";
+		public HideFlags hideFlags;
+
+		public virtual string name { get { return mName; } set { mName = value; } }
+		public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
+		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+		public override bool Equals(object o) { return base.Equals(o); }
+		public override int GetHashCode() { return base.GetHashCode(); }
+
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.mDestroyed; }
+		public static bool operator ==(Object a, Object b)
+		{
+			if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+
+		public static void Destroy(Object obj) { Destroy(obj, 0f); }
+		public static void Destroy(Object obj, float t)
+		{
+			if (IsNull(obj)) return;
+			Engine.ScheduleDestroy(obj, t);
+		}
+		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+			if (go) go.transform.root.gameObject.mKeep = true;
+		}
+
+		public static T FindObjectOfType<T>() where T : Object { T[] all = FindObjectsOfType<T>(); return all.Length > 0 ? all[0] : null; }
+		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
+		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var list = new List<Object>();
+			foreach (GameObject go in Engine.AllObjects())
+			{
+				if (!go.activeInHierarchy) continue;
+				if (type.IsAssignableFrom(typeof(GameObject))) list.Add(go);
+				foreach (Component c in go.mComponents)
+					if (type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)) list.Add(c);
+			}
+			return list.ToArray();
+		}
+
+		public static Object Instantiate(Object original) { return Clone(original, null, true, null, null); }
+		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, null, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, true, null, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, position, rotation); }
+
+		static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+		{
+			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
+			if (src == null) return (Object)original.MemberwiseClone();
+			var map = new Dictionary<Object, Object>();
+			GameObject copy;
+			using (Engine.DeferActivation())
+			{
+				copy = CloneTree(src, map);
+				Transform t = copy.transform;
+				if (parent != null) t.SetParent(parent, worldStays);
+				if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
+				foreach (Object o in map.Values) if (o is Component) RemapFields(o, map);
+				copy.name = src.name + "(Clone)";
+			}
+			return original is GameObject ? copy : map[original];
+		}
+
+		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
+		{
+			var go = new GameObject(src.name);
+			go.mActiveSelf = src.mActiveSelf;
+			go.layer = src.layer;
+			go.tag = src.tag;
+			map[src] = go;
+			foreach (Component c in src.mComponents)
+			{
+				Component nc;
+				if (c is Transform)
+				{
+					if (c.GetType() != go.transform.GetType()) go.ReplaceTransform((Transform)Activator.CreateInstance(c.GetType()));
+					nc = go.transform;
+					((Transform)c).CopyLocalTo((Transform)nc);
+				}
+				else
+				{
+					nc = (Component)Activator.CreateInstance(c.GetType(), true);
+					CopySerialized(c, nc);
+					go.Attach(nc);
+				}
+				map[c] = nc;
+			}
+			foreach (Transform child in src.transform)
+				CloneTree(child.gameObject, map).transform.SetParent(go.transform, false);
+			return go;
+		}
+
+		static bool IsSerialized(FieldInfo f)
+		{
+			return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+		}
+
+		static void CopySerialized(Component from, Component to)
+		{
+			if (from is Behaviour b) ((Behaviour)to).mEnabled = b.mEnabled;
+			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool engine = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
+					if (!engine && !IsSerialized(f)) continue;
+					object v = f.GetValue(from);
+					if (v is Array a) v = a.Clone();
+					else if (v is IList && v.GetType().IsGenericType) v = Activator.CreateInstance(v.GetType(), v);
+					f.SetValue(to, v);
+				}
+		}
+
+		static void RemapFields(object obj, Dictionary<Object, Object> map)
+		{
+			for (Type t = obj.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.FieldType.IsPrimitive || f.FieldType == typeof(string)) continue;
+					object v = f.GetValue(obj);
+					if (v is Object uo) { if (map.TryGetValue(uo, out Object n)) f.SetValue(obj, n); }
+					else if (v is Array arr && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType()))
+					{
+						var na = (Array)arr.Clone();
+						for (int i = 0; i < na.Length; i++)
+							if (na.GetValue(i) is Object e && map.TryGetValue(e, out Object n)) na.SetValue(n, i);
+						f.SetValue(obj, na);
+					}
+					else if (v is IList list && v.GetType().IsGenericType && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
+					{
+						var nl = (IList)Activator.CreateInstance(v.GetType());
+						foreach (object e in list) nl.Add(e is Object eo && map.TryGetValue(eo, out Object n) ? n : e);
+						f.SetValue(obj, nl);
+					}
+				}
+		}
+	}
+}

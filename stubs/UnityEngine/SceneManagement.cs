@@ -1,0 +1,52 @@
+// Plain stand-in for Unity's scene management: scenes are builders the host registers by name (see Engine).
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+	public struct Scene
+	{
+		readonly string mName;
+		readonly int mIndex;
+		internal Scene(string name, int index) { mName = name; mIndex = index; }
+		public string name { get { return mName; } }
+		public int buildIndex { get { return mName == null ? -1 : mIndex; } }
+		public bool isLoaded { get { return mName != null; } }
+		public bool IsValid() { return mName != null; }
+	}
+
+	public static class SceneManager
+	{
+		public static event UnityAction<Scene, Scene> activeSceneChanged;
+		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+		public static Scene GetActiveScene() { return Engine.sActiveScene; }
+		public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName, null); }
+		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.RequestScene(sceneName, null); }
+		public static AsyncOperation LoadSceneAsync(string sceneName)
+		{
+			var op = new AsyncOperation();
+			Engine.RequestScene(sceneName, op);
+			return op;
+		}
+
+		internal static void RaiseSceneChanged(Scene from, Scene to)
+		{
+			if (activeSceneChanged != null) activeSceneChanged(from, to);
+			if (sceneLoaded != null) sceneLoaded(to, LoadSceneMode.Single);
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	public class AsyncOperation : YieldInstruction
+	{
+		internal string mScene;
+		public float progress { get; internal set; }
+		public bool isDone { get; internal set; }
+		public bool allowSceneActivation = true;
+	}
+}

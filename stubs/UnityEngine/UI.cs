@@ -1,0 +1,182 @@
+// Plain stand-in for Unity's UI (Canvas, UnityEngine.UI): holds state (text, sprite, colour, value, options), draws nothing.
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+	public class Canvas : Behaviour
+	{
+		public RenderMode renderMode;
+		public Camera worldCamera;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		public bool overrideSorting;
+		public float scaleFactor = 1f;
+		public float planeDistance = 100f;
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class Graphic : MonoBehaviour
+	{
+		public Color color = Color.white;
+		public bool raycastTarget = true;
+		public Material material;
+		public RectTransform rectTransform { get { return transform as RectTransform; } }
+		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+	}
+
+	public class MaskableGraphic : Graphic
+	{
+		public bool maskable = true;
+	}
+
+	public class Text : MaskableGraphic
+	{
+		public string text = "";
+		public int fontSize = 14;
+		public FontStyle fontStyle;
+		public TextAnchor alignment;
+		public bool supportRichText = true;
+		public bool resizeTextForBestFit;
+		public float lineSpacing = 1f;
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+		public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
+		public Sprite sprite;
+		public Type type;
+		public FillMethod fillMethod = FillMethod.Radial360;
+		public bool fillClockwise = true;
+		public int fillOrigin;
+		public bool preserveAspect;
+		public float alphaHitTestMinimumThreshold;
+		Sprite mOverrideSprite;
+		float mFillAmount = 1f;
+		public Sprite overrideSprite { get { return mOverrideSprite != null ? mOverrideSprite : sprite; } set { mOverrideSprite = value; } }
+		public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
+		public void SetNativeSize() { RectTransform rt = rectTransform; Sprite s = overrideSprite; if (rt != null && s != null) rt.sizeDelta = s.rect.size; }
+	}
+
+	public class Selectable : MonoBehaviour
+	{
+		public bool interactable = true;
+		public bool IsInteractable() { return interactable && isActiveAndEnabled; }
+		public Graphic targetGraphic;
+	}
+
+	public class Button : Selectable
+	{
+		public class ButtonClickedEvent : UnityEvent { }
+		ButtonClickedEvent mOnClick = new ButtonClickedEvent();
+		int mOwner;
+		public ButtonClickedEvent onClick { get { return UnityEventBase.Own(ref mOnClick, ref mOwner, this); } set { mOnClick = value; mOwner = GetInstanceID(); } }
+	}
+
+	public class Slider : Selectable
+	{
+		public class SliderEvent : UnityEvent<float> { }
+		public float minValue = 0f;
+		public float maxValue = 1f;
+		public bool wholeNumbers;
+		float mValue;
+		SliderEvent mOnValueChanged = new SliderEvent();
+		int mOwner;
+		public SliderEvent onValueChanged { get { return UnityEventBase.Own(ref mOnValueChanged, ref mOwner, this); } set { mOnValueChanged = value; mOwner = GetInstanceID(); } }
+		public float value { get { return wholeNumbers ? Mathf.Round(mValue) : mValue; } set { Set(value, true); } }
+		public float normalizedValue { get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
+		public void SetValueWithoutNotify(float input) { Set(input, false); }
+		void Set(float input, bool sendCallback)
+		{
+			float v = Mathf.Clamp(input, Mathf.Min(minValue, maxValue), Mathf.Max(minValue, maxValue));
+			if (wholeNumbers) v = Mathf.Round(v);
+			if (mValue == v) return;
+			mValue = v;
+			if (sendCallback) onValueChanged.Invoke(v);
+		}
+	}
+
+	public class InputField : Selectable
+	{
+		public class SubmitEvent : UnityEvent<string> { }
+		public class OnChangeEvent : UnityEvent<string> { }
+		static InputField sFocused;
+		public int characterLimit;
+		public Text textComponent;
+		public Graphic placeholder;
+		string mText = "";
+		SubmitEvent mOnEndEdit = new SubmitEvent();
+		OnChangeEvent mOnValueChanged = new OnChangeEvent();
+		int mOwner1, mOwner2;
+		public SubmitEvent onEndEdit { get { return UnityEventBase.Own(ref mOnEndEdit, ref mOwner1, this); } set { mOnEndEdit = value; mOwner1 = GetInstanceID(); } }
+		public OnChangeEvent onValueChanged { get { return UnityEventBase.Own(ref mOnValueChanged, ref mOwner2, this); } set { mOnValueChanged = value; mOwner2 = GetInstanceID(); } }
+		public string text
+		{
+			get { return mText; }
+			set
+			{
+				string v = value ?? "";
+				if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+				if (mText == v) return;
+				mText = v;
+				if (textComponent != null) textComponent.text = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+		// The one field that has keyboard focus (as the EventSystem's selection).
+		public bool isFocused { get { return sFocused == this && isActiveAndEnabled; } }
+		public void ActivateInputField() { sFocused = this; }
+		public void DeactivateInputField() { if (sFocused == this) sFocused = null; }
+	}
+
+	public class Dropdown : Selectable
+	{
+		public class OptionData
+		{
+			public string text;
+			public Sprite image;
+			public OptionData() { }
+			public OptionData(string text) { this.text = text; }
+			public OptionData(Sprite image) { this.image = image; }
+			public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+		}
+		public class DropdownEvent : UnityEvent<int> { }
+
+		public Text captionText;
+		public Image captionImage;
+		public List<OptionData> options = new List<OptionData>();
+		int mValue;
+		DropdownEvent mOnValueChanged = new DropdownEvent();
+		int mOwner;
+		public DropdownEvent onValueChanged { get { return UnityEventBase.Own(ref mOnValueChanged, ref mOwner, this); } set { mOnValueChanged = value; mOwner = GetInstanceID(); } }
+		public int value
+		{
+			get { return mValue; }
+			set
+			{
+				int v = Mathf.Clamp(value, 0, options.Count - 1);
+				if (v < 0) v = 0;
+				if (mValue == v) return;
+				mValue = v;
+				RefreshShownValue();
+				onValueChanged.Invoke(v);
+			}
+		}
+		public void SetValueWithoutNotify(int input) { mValue = Mathf.Max(0, Mathf.Clamp(input, 0, options.Count - 1)); RefreshShownValue(); }
+		public void RefreshShownValue()
+		{
+			OptionData d = mValue < options.Count ? options[mValue] : null;
+			if (captionText != null) captionText.text = d != null && d.text != null ? d.text : "";
+			if (captionImage != null) captionImage.sprite = d != null ? d.image : null;
+		}
+		public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
+		public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); RefreshShownValue(); }
+		public void AddOptions(List<Sprite> list) { foreach (Sprite s in list) options.Add(new OptionData(s)); RefreshShownValue(); }
+		public void ClearOptions() { options.Clear(); mValue = 0; RefreshShownValue(); }
+	}
+}
