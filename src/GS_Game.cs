@@ -289,7 +289,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		// Matches the core's scale so new balls fit the grid; needs mInstance and its map to
 		// exist.
 		go.transform.localScale = mInstance.mMap.GetCenter().transform.localScale;
-		if (colortype == EColorType.Invalid)
+		if (colortype == EColorType.Rand)
 		{
 			// Invalid means pick a random colour from Red up to, but not including, Max.
 			colortype = (EColorType)UnityEngine.Random.Range((int)EColorType.Red, (int)EColorType.Max);

@@ -63,17 +63,6 @@ public enum EBgmIndex
 	GAME_SL,
 }
 
-//任务状态
-public enum ETaskState
-{
-	NotTriggered,		//未被触发
-	CanAccept,			//可以接受
-	Accepted,			//已被接受
-	WaitingForAward,	//等待领取奖励
-	Finished,			//完成，奖励已领取
-	Failed,				//任务失败
-}
-
 public enum EGameResult
 {
 	NotYet,

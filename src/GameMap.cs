@@ -220,7 +220,7 @@ public class GameMap : MonoBehaviour {
 			resultList.Add(t_Data);
 			
 			// Empty is a placeholder for a random colour, so it never enters the colour pool.
-			if(t_Data.mColorType != EColorType.Empty)
+			if(t_Data.mColorType != EColorType.Rand)
 			{
 				if(mRandColorList.Contains(t_Data.mColorType) == false)
 				{
@@ -436,7 +436,7 @@ public class GameMap : MonoBehaviour {
 			return null;
 		}
 		
-		if((mIsInEditorMode == false)&&(colorType == EColorType.Empty))
+		if((mIsInEditorMode == false)&&(colorType == EColorType.Rand))
 		{
 			//not in editor , color should be rand
 			int randIndex = Random.Range(0, mRandColorList.Count);
@@ -627,7 +627,7 @@ public class GameMap : MonoBehaviour {
 			{
 				continue;
 			}
-			if(kvp.Value.mColorType == EColorType.Empty)
+			if(kvp.Value.mColorType == EColorType.Rand)
 			{
 				continue;
 			}

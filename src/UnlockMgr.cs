@@ -77,7 +77,7 @@ public class UnlockMgr : MonoBehaviour
         foreach (KeyValuePair<ushort, LockData> kv in StaticDataMgr.mInstance.mLockDataMap)
         {
             LockData itemData = kv.Value;
-            if (itemData.mLockType != GlobalDefine.ELockType.ELT_Level)
+            if (itemData.mLockType != GlobalDefine.ELockType.Level)
                 continue;
             if (itemData.mLockParam1 <= startLevel_Exclude || itemData.mLockParam1 > endLevel_Include)
                 continue;
