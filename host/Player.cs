@@ -24,7 +24,8 @@ public static class Player
 		Scenes.Register();
 	}
 
-	public static void Start() { Engine.LoadFirstScene("Start"); }
+	// Unity's player opens "Start"; the map editor is a scene of its own, opened first like in the editor.
+	public static void Start(string scene = "Start") { Engine.LoadFirstScene(scene); }
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
@@ -43,7 +44,7 @@ public static class Player
 			case "click": Run("press " + a[1] + " " + a[2]); Run("release " + a[1] + " " + a[2]); break;
 			case "key": Pulse(d => Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1]), d)); break;
 			case "button": Pulse(d => Input.SetButton(a[1], d)); break;
-			case "type": Type(line.Trim().Substring(5)); break;
+			case "type": Type(line.Trim().Substring(4).Trim()); break;
 			case "call": Call(a[1], a[2], a.Length > 3 ? a[3] : null); break;
 			case "dump": { string s = Dump(a.Length > 1 ? line.Trim().Substring(5) : null); Console.Write(s); return s; }
 			default: Debug.LogError("Unknown command: " + line); break;

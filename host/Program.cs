@@ -9,8 +9,9 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Player.Setup(Directory.GetCurrentDirectory());
-		Player.Start();
-		TextReader reader = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
+		// dotnet run --project host [-- script-file|- [first-scene]]
+		Player.Start(args.Length > 1 ? args[1] : "Start");
+		TextReader reader = args.Length > 0 && args[0] != "-" ? File.OpenText(args[0]) : Console.In;
 		string line;
 		while (!Engine.QuitRequested && (line = reader.ReadLine()) != null) Player.Run(line);
 		PlayerPrefs.Save();
