@@ -22,7 +22,7 @@ public abstract class GameTest : IDisposable
 	{
 		Player.Setup(Root);
 		Engine.PrefsFolder = PrefsDir;
-		Random.InitState(1);
+		UnityEngine.Random.InitState(1);
 	}
 
 	protected static void Run(params string[] commands) { foreach (string c in commands) Player.Run(c); }
