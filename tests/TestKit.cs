@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -20,9 +24,47 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
+		FreshProcess();
 		Player.Setup(Root);
 		Engine.PrefsFolder = PrefsDir;
 		UnityEngine.Random.InitState(1);
+	}
+
+	// A new run of the player: the game's and the Java stand-ins' static state back to its initial values.
+	static readonly Dictionary<FieldInfo, object> sInitialStatics = Snapshot();
+
+	static Dictionary<FieldInfo, object> Snapshot()
+	{
+		var types = new List<Type>(typeof(GlobalData).Assembly.GetTypes());
+		types.AddRange(Array.FindAll(typeof(Engine).Assembly.GetTypes(), t => t.Namespace != null && t.Namespace.StartsWith("com.")));
+		var map = new Dictionary<FieldInfo, object>();
+		foreach (Type t in types)
+		{
+			if (t.IsGenericTypeDefinition) continue;
+			RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) map[f] = Copy(f.GetValue(null));
+		}
+		return map;
+	}
+
+	static object Copy(object v)
+	{
+		if (v is Array a) return a.Clone();
+		if (v is ICollection && v.GetType().IsGenericType) return Activator.CreateInstance(v.GetType(), v);
+		return v;
+	}
+
+	static void FreshProcess() { foreach (var p in sInitialStatics) p.Key.SetValue(null, Copy(p.Value)); }
+
+	// Quits (saving as the game does on destroy) and starts the player again on the same saves.
+	protected void Restart(string scene = "Start")
+	{
+		Engine.Reset();
+		FreshProcess();
+		Player.Setup(Root);
+		Engine.PrefsFolder = PrefsDir;
+		Player.Start(scene);
 	}
 
 	protected static void Run(params string[] commands) { foreach (string c in commands) Player.Run(c); }

@@ -43,7 +43,7 @@ namespace UnityEngine
 			sObjects.Clear(); sDestroys.Clear(); sPendingStart.Clear(); sPendingAwake.Clear();
 			sPendingScene = null; sPendingOp = null; sActiveScene = default(Scene);
 			QuitRequested = false; MobilePlatform = false; OpenedUrls.Clear(); Log.Clear();
-			Time.Reset(); Input.Reset(); Screen.Reset(); PlayerPrefs.Unload(); Resources.Reset(); Physics.Reset();
+			Time.Reset(); Input.Reset(); Screen.Reset(); PlayerPrefs.Unload(); Resources.Reset(); Physics.Reset(); SceneManager.Reset();
 			Random.InitState(0);
 		}
 

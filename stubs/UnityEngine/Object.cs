@@ -129,36 +129,51 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					bool engine = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
-					if (!engine && !IsSerialized(f)) continue;
-					object v = f.GetValue(from);
-					if (v is Array a) v = a.Clone();
-					else if (v is IList && v.GetType().IsGenericType) v = Activator.CreateInstance(v.GetType(), v);
-					f.SetValue(to, v);
+					if (engine || IsSerialized(f)) f.SetValue(to, CopyValue(f.GetValue(from)));
 				}
+		}
+
+		// Serialized values are copied, not shared: arrays, lists and [Serializable] plain classes.
+		static bool IsPlainSerializable(object v) { return v != null && !(v is Object) && !(v is string) && v.GetType().IsClass && v.GetType().IsSerializable && !(v is Delegate); }
+
+		static object CopyValue(object v)
+		{
+			if (v is Array a)
+			{
+				var na = (Array)a.Clone();
+				for (int i = 0; i < na.Length; i++) na.SetValue(CopyValue(na.GetValue(i)), i);
+				return na;
+			}
+			if (v is IList list && v.GetType().IsGenericType)
+			{
+				var nl = (IList)Activator.CreateInstance(v.GetType());
+				foreach (object e in list) nl.Add(CopyValue(e));
+				return nl;
+			}
+			if (!IsPlainSerializable(v) || v is ICollection) return v;
+			object copy = Activator.CreateInstance(v.GetType(), true);
+			foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsInitOnly) f.SetValue(copy, CopyValue(f.GetValue(v)));
+			return copy;
 		}
 
 		static void RemapFields(object obj, Dictionary<Object, Object> map)
 		{
 			for (Type t = obj.GetType(); t != null && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.FieldType.IsPrimitive || f.FieldType == typeof(string)) continue;
-					object v = f.GetValue(obj);
-					if (v is Object uo) { if (map.TryGetValue(uo, out Object n)) f.SetValue(obj, n); }
-					else if (v is Array arr && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType()))
-					{
-						var na = (Array)arr.Clone();
-						for (int i = 0; i < na.Length; i++)
-							if (na.GetValue(i) is Object e && map.TryGetValue(e, out Object n)) na.SetValue(n, i);
-						f.SetValue(obj, na);
-					}
-					else if (v is IList list && v.GetType().IsGenericType && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
-					{
-						var nl = (IList)Activator.CreateInstance(v.GetType());
-						foreach (object e in list) nl.Add(e is Object eo && map.TryGetValue(eo, out Object n) ? n : e);
-						f.SetValue(obj, nl);
-					}
-				}
+					if (!f.FieldType.IsPrimitive && f.FieldType != typeof(string) && !f.IsInitOnly) f.SetValue(obj, Remap(f.GetValue(obj), map));
+		}
+
+		static object Remap(object v, Dictionary<Object, Object> map)
+		{
+			if (v is Object uo) return map.TryGetValue(uo, out Object n) ? n : v;
+			if (v is IList list && !(v is string))
+			{
+				if (!list.IsReadOnly || v is Array)
+					for (int i = 0; i < list.Count; i++) list[i] = Remap(list[i], map);
+			}
+			else if (IsPlainSerializable(v) && !(v is ICollection)) RemapFields(v, map);
+			return v;
 		}
 	}
 }

@@ -32,6 +32,8 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 
+		internal static void Reset() { activeSceneChanged = null; sceneLoaded = null; }
+
 		internal static void RaiseSceneChanged(Scene from, Scene to)
 		{
 			if (activeSceneChanged != null) activeSceneChanged(from, to);
