@@ -34,7 +34,7 @@ namespace UnityEngine.EventSystems
 			return results.Count > 0;
 		}
 
-		// Overlay canvases: a Graphic's world corners are screen pixels.
+		// Overlay canvases: a Graphic's world corners are screen pixels; other canvases go through their camera.
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
 		{
 			raycastResults.Clear();
@@ -42,8 +42,15 @@ namespace UnityEngine.EventSystems
 			foreach (UI.Graphic g in FindObjectsOfType<UI.Graphic>())
 			{
 				var rt = g.transform as RectTransform;
-				if (!g.raycastTarget || rt == null || g.GetComponentInParent<Canvas>() == null) continue;
+				Canvas canvas = g.GetComponentInParent<Canvas>();
+				if (!g.raycastTarget || rt == null || canvas == null) continue;
 				rt.GetWorldCorners(corners);
+				if (canvas.renderMode != RenderMode.ScreenSpaceOverlay)
+				{
+					Camera cam = canvas.worldCamera ?? Camera.main;
+					corners[0] = cam.WorldToScreenPoint(corners[0]);
+					corners[2] = cam.WorldToScreenPoint(corners[2]);
+				}
 				Vector2 p = eventData.position;
 				if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y)
 					raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
