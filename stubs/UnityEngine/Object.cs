@@ -134,7 +134,7 @@ namespace UnityEngine
 		}
 
 		// Serialized values are copied, not shared: arrays, lists and [Serializable] plain classes.
-		static bool IsPlainSerializable(object v) { return v != null && !(v is Object) && !(v is string) && v.GetType().IsClass && v.GetType().IsSerializable && !(v is Delegate); }
+		static bool IsPlainSerializable(object v) { return v != null && !(v is Object) && !(v is string) && v.GetType().IsClass && v.GetType().IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate); }
 
 		static object CopyValue(object v)
 		{
