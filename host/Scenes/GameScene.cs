@@ -135,27 +135,8 @@ public static partial class Scenes
 		tapToContinue.onClick.AddListener(tip3.OnCloseBtn);
 		tip3.mTapToContinue = tapToContinue.gameObject;
 
-		Canvas shopCanvas = Kit.Canvas("ShopMgr");
-		ShopMgr shop = shopCanvas.gameObject.AddComponent<ShopMgr>();
-		Transform shopUi = Kit.Panel("ShopCanvas", shopCanvas.transform, 0, 0, w, h, true).transform;
-		shop.m_ShopCanvas = shopUi.gameObject;
-		shop.m_DiscountCountdown = Kit.Label("DiscountCountdown", shopUi, 0, 500);
-		shop.m_SpinCount = Kit.Label("SpinCount", shopUi, -170, 420);
-		shop.m_LaserCount = Kit.Label("LaserCount", shopUi, 170, 420);
-		shop.m_ShowAdBtn = Kit.Button("ShowAdBtn", shopUi, 0, -450, 200, 80);
-		shop.m_ShowAdBtn.onClick.AddListener(shop.OnWatchAdBtn);
-		Kit.Button("ShopReturnBtn", shopUi, -290, 580, 100, 80).onClick.AddListener(shop.OnReturnBtn);
-		string[] iaps = { "Spin5", "Spin10", "Spin25", "Laser5", "Laser10", "Laser25" };
-		for (int i = 0; i < iaps.Length; i++)
-		{
-			Transform item = Kit.Ui("IAP_" + iaps[i], shopUi, i < 3 ? -170 : 170, 250 - (i % 3) * 200, 300, 160).transform;
-			GameIapButton(item, iaps[i]);
-		}
-
-		GuideMgr guide = Kit.Obj("GuideMgr", null, typeof(GuideMgr)).GetComponent<GuideMgr>();
-		guide.m_Canvas = Kit.Canvas("GuideCanvas", guide.transform);
-		Kit.Panel("GuideMask", guide.m_Canvas.transform, 0, 0, w, h, true);
-		guide.m_Text = Kit.Label("GuideText", guide.m_Canvas.transform, 0, 0);
+		BuildShop(w, h);
+		BuildGuide(w, h);
 
 		Kit.Obj("AutoReturnStartScene", null, typeof(AutoReturnStartScene));
 	}
@@ -202,7 +183,7 @@ public static partial class Scenes
 		result.m_Lose_SpinCountText = Kit.Label("SpinCountText", spinUi, 80, -80);
 		Transform buyUi = Kit.Ui("BuyItemUI", lose, 0, 100, 300, 300).transform;
 		result.m_Lose_BuyItemUI = buyUi.gameObject;
-		GameIapButton(buyUi, "Spin5");
+		IapButton(buyUi, "Spin5");
 		Transform adUi = Kit.Ui("AdSpinUI", lose, 0, 100, 300, 300).transform;
 		result.m_Lose_AdSpinUI = adUi.gameObject;
 		GameResultBtn("AdContinueBtn", adUi, 0, 0, result.OnAdContinueBtn);
@@ -255,15 +236,6 @@ public static partial class Scenes
 		itemBtn.m_CDText = Kit.Label("CD", b.transform, 0, 0);
 		itemBtn.mCountText = Kit.Label("Count", b.transform, 35, -35);
 		b.onClick.AddListener(itemBtn.OnItemClicked);
-	}
-
-	static void GameIapButton(Transform item, string iapRefName)
-	{
-		IAPItemButton iap = item.gameObject.AddComponent<IAPItemButton>();
-		iap.m_IapRefName = iapRefName;
-		iap.m_ItemCountText = Kit.Label("Count", item, 0, 40);
-		iap.m_ItemPriceText = Kit.Label("Price", item, 0, 0);
-		Kit.Button("BuyBtn", item, 0, -50, 200, 60).onClick.AddListener(iap.OnClick);
 	}
 
 	static GameObject GameResultBtn(string name, Transform parent, float x, float y, UnityEngine.Events.UnityAction action)

@@ -153,34 +153,8 @@ public static partial class Scenes
 			"http://localhost/", "http://app.vivo.com.cn/", "http://store.oppomobile.com/", "http://app.mi.com/" };
 		rateUi.gameObject.SetActive(false);
 
-		// Shop: counts, discount countdown, watch-ad button and one IAPItemButton per IAP reference name.
-		Canvas shopCanvas = Kit.Canvas("ShopMgr");
-		ShopMgr shop = shopCanvas.gameObject.AddComponent<ShopMgr>();
-		Transform shopUi = Kit.Panel("ShopCanvas", shopCanvas.transform, 0, 0, w, h, true).transform;
-		shop.m_ShopCanvas = shopUi.gameObject;
-		shop.m_DiscountCountdown = Kit.Label("DiscountCountdown", shopUi, 0, 500);
-		shop.m_SpinCount = Kit.Label("SpinCount", shopUi, -170, 420);
-		shop.m_LaserCount = Kit.Label("LaserCount", shopUi, 170, 420);
-		shop.m_ShowAdBtn = Kit.Button("ShowAdBtn", shopUi, 0, -450, 200, 80);
-		shop.m_ShowAdBtn.onClick.AddListener(shop.OnWatchAdBtn);
-		Kit.Button("ShopReturnBtn", shopUi, -290, 580, 100, 80).onClick.AddListener(shop.OnReturnBtn);
-		string[] iaps = { "Spin5", "Spin10", "Spin25", "Laser5", "Laser10", "Laser25" };
-		for (int i = 0; i < iaps.Length; i++)
-		{
-			Transform item = Kit.Ui("IAP_" + iaps[i], shopUi, i < 3 ? -170 : 170, 250 - (i % 3) * 200, 300, 160).transform;
-			IAPItemButton iap = item.gameObject.AddComponent<IAPItemButton>();
-			iap.m_IapRefName = iaps[i];
-			iap.m_ItemCountText = Kit.Label("Count", item, 0, 40);
-			iap.m_ItemPriceText = Kit.Label("Price", item, 0, 0);
-			Kit.Button("BuyBtn", item, 0, -50, 200, 60).onClick.AddListener(iap.OnClick);
-		}
-		shopUi.gameObject.SetActive(false);
-
-		GuideMgr guide = Kit.Obj("GuideMgr", null, typeof(GuideMgr)).GetComponent<GuideMgr>();
-		guide.m_Canvas = Kit.Canvas("GuideCanvas", guide.transform);
-		Kit.Panel("GuideMask", guide.m_Canvas.transform, 0, 0, w, h, true);
-		guide.m_Text = Kit.Label("GuideText", guide.m_Canvas.transform, 0, 0);
-		guide.m_Canvas.gameObject.SetActive(false);
+		BuildShop(w, h).m_ShopCanvas.SetActive(false);
+		BuildGuide(w, h).m_Canvas.gameObject.SetActive(false);
 
 		Kit.Obj("AutoReturnStartScene", null, typeof(AutoReturnStartScene));
 	}
