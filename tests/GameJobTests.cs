@@ -88,11 +88,12 @@ public class GameJobTests : LevelTest
 		Run("wait 0.1");
 		Assert.True(Shown("SceneBg/Bg_1(Clone)/Fish_1"));
 		Assert.Null(GameObject.Find("GameMap"));
+		Assert.Equal("003", Text("LevelNumber"));
+		Assert.Equal("5", Text("TotalStar"));
 
 		Run("wait 1");
 		Assert.True(Shown("GameLogic/Game"));
-		Assert.Equal("003", Text("LevelNumber"));
-		Assert.Equal("5", Text("TotalStar"));
+		Assert.False(Shown("LevelNumber"));
 		Assert.Equal(42, Map.GetBallCount());
 		Assert.Equal(new[] { 33, 21, 8 }, Logic.mStarBallCount);
 		Assert.True(Shown("Star3"));

@@ -63,8 +63,6 @@ public static partial class Scenes
 		Transform upAnchor = Kit.Ui("UpAnchor", ui, 0, h / 2, w, 0).transform;
 		Transform upPanel = Kit.Panel("UpPanel", upAnchor, 0, -upH / 2, w, upH).transform;
 		walls.m_UIUpPanel = upPanel.gameObject;
-		Text levelNumber = Kit.Label("LevelNumber", upPanel, -280, 30);
-		Text totalStar = Kit.Label("TotalStar", upPanel, -280, -30);
 
 		ScoreBar scoreBar = Kit.Ui("ScoreBar", upPanel, 0, 0, 360, 60).AddComponent<ScoreBar>();
 		scoreBar.m_ScoreProgress = Kit.Ui("ScoreProgress", scoreBar.transform, 0, 0, 360, 30, typeof(Slider)).GetComponent<Slider>();
@@ -98,9 +96,11 @@ public static partial class Scenes
 		GS_Game game = Kit.Obj("Game", logic.transform, typeof(GS_Game)).GetComponent<GS_Game>();
 		GS_Result result = Kit.Obj("Result", logic.transform, typeof(GS_Result)).GetComponent<GS_Result>();
 
+		// The ready screen's own texts, shown while the Ready state is on.
+		Transform readyUi = Kit.Canvas("ReadyCanvas", ready.transform).transform;
 		ready.m_SceneBg = sceneBgRenderer;
-		ready.m_TotalStarText = totalStar;
-		ready.m_LevelNumber = levelNumber;
+		ready.m_LevelNumber = Kit.Label("LevelNumber", readyUi, 0, 100);
+		ready.m_TotalStarText = Kit.Label("TotalStar", readyUi, 0, 0);
 
 		game.m_SceneBg = sceneBg;
 		game.m_UpPanelUI = upPanel.gameObject;
