@@ -22,7 +22,6 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float normalizedTime { get { return length > 0 ? time / length : 0f; } set { time = value * length; } }
-		internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
 	}
 
 	public class Animation : Behaviour
@@ -32,41 +31,24 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public string lastPlayed;
 		List<AnimationState> mStates = new List<AnimationState>();
-		int mOwner;
-
-		// Each clone keeps its own states.
-		List<AnimationState> States
-		{
-			get
-			{
-				if (mOwner != GetInstanceID())
-				{
-					var own = new List<AnimationState>();
-					foreach (AnimationState s in mStates) own.Add(s.Copy());
-					mStates = own;
-					mOwner = GetInstanceID();
-				}
-				return mStates;
-			}
-		}
 
 		public AnimationState this[string name]
 		{
 			get
 			{
-				foreach (AnimationState s in States) if (s.name == name) return s;
+				foreach (AnimationState s in mStates) if (s.name == name) return s;
 				var ns = new AnimationState { name = name, clip = clip != null && clip.name == name ? clip : null };
-				States.Add(ns);
+				mStates.Add(ns);
 				return ns;
 			}
 		}
 		public void AddClip(AnimationClip c, string name) { this[name].clip = c; }
-		public int GetClipCount() { return States.Count; }
+		public int GetClipCount() { return mStates.Count; }
 
 		public bool Play() { return Play(clip != null ? clip.name : lastPlayed ?? ""); }
 		public bool Play(string name)
 		{
-			foreach (AnimationState s in States) s.enabled = false;
+			foreach (AnimationState s in mStates) s.enabled = false;
 			AnimationState st = this[name];
 			st.enabled = true;
 			st.time = 0;
@@ -74,9 +56,9 @@ namespace UnityEngine
 			return true;
 		}
 		public bool CrossFade(string name) { return Play(name); }
-		public bool IsPlaying(string name) { foreach (AnimationState s in States) if (s.name == name) return s.enabled; return false; }
-		public bool isPlaying { get { foreach (AnimationState s in States) if (s.enabled) return true; return false; } }
-		public void Stop() { foreach (AnimationState s in States) { s.enabled = false; s.time = 0; } }
+		public bool IsPlaying(string name) { foreach (AnimationState s in mStates) if (s.name == name) return s.enabled; return false; }
+		public bool isPlaying { get { foreach (AnimationState s in mStates) if (s.enabled) return true; return false; } }
+		public void Stop() { foreach (AnimationState s in mStates) { s.enabled = false; s.time = 0; } }
 		public void Stop(string name) { AnimationState s = this[name]; s.enabled = false; s.time = 0; }
 	}
 
@@ -87,25 +69,15 @@ namespace UnityEngine
 		public string LastState;
 		public bool applyRootMotion;
 		Dictionary<string, object> mParams = new Dictionary<string, object>();
-		int mOwner;
+		T Get<T>(string n) { object v; return mParams.TryGetValue(n, out v) ? (T)v : default(T); }
 
-		Dictionary<string, object> Params
-		{
-			get
-			{
-				if (mOwner != GetInstanceID()) { mParams = new Dictionary<string, object>(mParams); mOwner = GetInstanceID(); }
-				return mParams;
-			}
-		}
-		T Get<T>(string n) { object v; return Params.TryGetValue(n, out v) ? (T)v : default(T); }
-
-		public void SetTrigger(string name) { Params[name] = true; LastTrigger = name; }
-		public void ResetTrigger(string name) { Params.Remove(name); }
-		public void SetBool(string name, bool v) { Params[name] = v; }
+		public void SetTrigger(string name) { mParams[name] = true; LastTrigger = name; }
+		public void ResetTrigger(string name) { mParams.Remove(name); }
+		public void SetBool(string name, bool v) { mParams[name] = v; }
 		public bool GetBool(string name) { return Get<bool>(name); }
-		public void SetInteger(string name, int v) { Params[name] = v; }
+		public void SetInteger(string name, int v) { mParams[name] = v; }
 		public int GetInteger(string name) { return Get<int>(name); }
-		public void SetFloat(string name, float v) { Params[name] = v; }
+		public void SetFloat(string name, float v) { mParams[name] = v; }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void Play(string stateName) { LastState = stateName; }
 		public void Play(string stateName, int layer) { LastState = stateName; }

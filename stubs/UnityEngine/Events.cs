@@ -17,18 +17,6 @@ namespace UnityEngine.Events
 		protected void Remove(Delegate d) { mCalls.Remove(d); }
 		protected Delegate[] Calls() { return mCalls.ToArray(); }
 
-		// A cloned component gets its own copy of the event (listeners known so far kept), as a copied Unity object does.
-		internal static T Own<T>(ref T ev, ref int owner, Object obj) where T : UnityEventBase
-		{
-			if (owner != obj.GetInstanceID())
-			{
-				var c = (T)ev.MemberwiseClone();
-				c.mCalls = new List<Delegate>(ev.mCalls);
-				ev = c;
-				owner = obj.GetInstanceID();
-			}
-			return ev;
-		}
 	}
 
 	public class UnityEvent : UnityEventBase

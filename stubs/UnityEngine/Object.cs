@@ -133,8 +133,13 @@ namespace UnityEngine
 				}
 		}
 
-		// Serialized values are copied, not shared: arrays, lists and [Serializable] plain classes.
-		static bool IsPlainSerializable(object v) { return v != null && !(v is Object) && !(v is string) && v.GetType().IsClass && v.GetType().IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate); }
+		// Serialized values are copied, not shared: arrays, lists, dictionaries, [Serializable] plain classes and the
+		// engine's own plain state (events, animation states).
+		static bool IsPlainSerializable(object v)
+		{
+			if (v == null || v is Object || v is string || v is Delegate || !v.GetType().IsClass) return false;
+			return v.GetType().IsDefined(typeof(SerializableAttribute), false) || v.GetType().Assembly == typeof(Object).Assembly;
+		}
 
 		static object CopyValue(object v)
 		{
@@ -150,6 +155,7 @@ namespace UnityEngine
 				foreach (object e in list) nl.Add(CopyValue(e));
 				return nl;
 			}
+			if (v is IDictionary && v.GetType().IsGenericType) return Activator.CreateInstance(v.GetType(), v);
 			if (!IsPlainSerializable(v) || v is ICollection) return v;
 			object copy = Activator.CreateInstance(v.GetType(), true);
 			foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))

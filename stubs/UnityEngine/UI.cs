@@ -73,9 +73,7 @@ namespace UnityEngine.UI
 	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent { }
-		ButtonClickedEvent mOnClick = new ButtonClickedEvent();
-		int mOwner;
-		public ButtonClickedEvent onClick { get { return UnityEventBase.Own(ref mOnClick, ref mOwner, this); } set { mOnClick = value; mOwner = GetInstanceID(); } }
+		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 
 	public class Slider : Selectable
@@ -85,9 +83,7 @@ namespace UnityEngine.UI
 		public float maxValue = 1f;
 		public bool wholeNumbers;
 		float mValue;
-		SliderEvent mOnValueChanged = new SliderEvent();
-		int mOwner;
-		public SliderEvent onValueChanged { get { return UnityEventBase.Own(ref mOnValueChanged, ref mOwner, this); } set { mOnValueChanged = value; mOwner = GetInstanceID(); } }
+		public SliderEvent onValueChanged = new SliderEvent();
 		public float value { get { return wholeNumbers ? Mathf.Round(mValue) : mValue; } set { Set(value, true); } }
 		public float normalizedValue { get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
 		public void SetValueWithoutNotify(float input) { Set(input, false); }
@@ -110,11 +106,8 @@ namespace UnityEngine.UI
 		public Text textComponent;
 		public Graphic placeholder;
 		string mText = "";
-		SubmitEvent mOnEndEdit = new SubmitEvent();
-		OnChangeEvent mOnValueChanged = new OnChangeEvent();
-		int mOwner1, mOwner2;
-		public SubmitEvent onEndEdit { get { return UnityEventBase.Own(ref mOnEndEdit, ref mOwner1, this); } set { mOnEndEdit = value; mOwner1 = GetInstanceID(); } }
-		public OnChangeEvent onValueChanged { get { return UnityEventBase.Own(ref mOnValueChanged, ref mOwner2, this); } set { mOnValueChanged = value; mOwner2 = GetInstanceID(); } }
+		public SubmitEvent onEndEdit = new SubmitEvent();
+		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public string text
 		{
 			get { return mText; }
@@ -151,9 +144,7 @@ namespace UnityEngine.UI
 		public Image captionImage;
 		public List<OptionData> options = new List<OptionData>();
 		int mValue;
-		DropdownEvent mOnValueChanged = new DropdownEvent();
-		int mOwner;
-		public DropdownEvent onValueChanged { get { return UnityEventBase.Own(ref mOnValueChanged, ref mOwner, this); } set { mOnValueChanged = value; mOwner = GetInstanceID(); } }
+		public DropdownEvent onValueChanged = new DropdownEvent();
 		public int value
 		{
 			get { return mValue; }
