@@ -17,8 +17,6 @@ namespace UnityEngine
 			throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
 		}
 		public void CallStatic(string methodName, params object[] args) { Find(methodName, args).Invoke(null, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { return (T)Find(methodName, args).Invoke(null, args); }
-		public T GetStatic<T>(string fieldName) { return (T)mType.GetField(fieldName).GetValue(null); }
 		public void Dispose() { }
 
 		MethodInfo Find(string name, object[] args)

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public float speed = 1f;
 		public float time;
-		public float weight;
 		public bool enabled;
 		public WrapMode wrapMode;
 		public float length { get { return clip != null ? clip.length : 0f; } }
@@ -27,7 +26,6 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		public string lastPlayed;
 		List<AnimationState> mStates = new List<AnimationState>();
@@ -42,8 +40,6 @@ namespace UnityEngine
 				return ns;
 			}
 		}
-		public void AddClip(AnimationClip c, string name) { this[name].clip = c; }
-		public int GetClipCount() { return mStates.Count; }
 
 		public bool Play() { return Play(clip != null ? clip.name : lastPlayed ?? ""); }
 		public bool Play(string name)
@@ -55,8 +51,6 @@ namespace UnityEngine
 			lastPlayed = name;
 			return true;
 		}
-		public bool CrossFade(string name) { return Play(name); }
-		public bool IsPlaying(string name) { foreach (AnimationState s in mStates) if (s.name == name) return s.enabled; return false; }
 		public bool isPlaying { get { foreach (AnimationState s in mStates) if (s.enabled) return true; return false; } }
 		public void Stop() { foreach (AnimationState s in mStates) { s.enabled = false; s.time = 0; } }
 		public void Stop(string name) { AnimationState s = this[name]; s.enabled = false; s.time = 0; }
@@ -67,37 +61,24 @@ namespace UnityEngine
 		public float speed = 1f;
 		public string LastTrigger;
 		public string LastState;
-		public bool applyRootMotion;
 		Dictionary<string, object> mParams = new Dictionary<string, object>();
 		T Get<T>(string n) { object v; return mParams.TryGetValue(n, out v) ? (T)v : default(T); }
 
 		public void SetTrigger(string name) { mParams[name] = true; LastTrigger = name; }
-		public void ResetTrigger(string name) { mParams.Remove(name); }
 		public void SetBool(string name, bool v) { mParams[name] = v; }
 		public bool GetBool(string name) { return Get<bool>(name); }
-		public void SetInteger(string name, int v) { mParams[name] = v; }
-		public int GetInteger(string name) { return Get<int>(name); }
 		public void SetFloat(string name, float v) { mParams[name] = v; }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void Play(string stateName) { LastState = stateName; }
 		public void Play(string stateName, int layer) { LastState = stateName; }
 		public void Play(string stateName, int layer, float normalizedTime) { LastState = stateName; }
-		public void CrossFade(string stateName, float transitionDuration) { LastState = stateName; }
 	}
 
 	public class ParticleSystem : Component
 	{
-		public bool playOnAwake = true;
 		bool mPlaying = true;
-		bool mPaused;
-		public bool isPlaying { get { return mPlaying && !mPaused; } }
-		public bool isStopped { get { return !mPlaying; } }
-		public bool isPaused { get { return mPaused; } }
-		public void Play() { mPlaying = true; mPaused = false; }
-		public void Play(bool withChildren) { Play(); }
-		public void Stop() { mPlaying = false; mPaused = false; }
-		public void Stop(bool withChildren) { Stop(); }
-		public void Pause() { mPaused = true; }
-		public void Clear() { }
+		public bool isPlaying { get { return mPlaying; } }
+		public void Play() { mPlaying = true; }
+		public void Stop() { mPlaying = false; }
 	}
 }

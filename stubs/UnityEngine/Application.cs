@@ -6,22 +6,13 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 	public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
 	{
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
-		public static string version = "1.0";
 		public static bool isMobilePlatform { get { return Engine.MobilePlatform; } }
-		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return Engine.MobilePlatform ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
-		public static string dataPath { get { return Path.GetFullPath("Assets"); } }
-		public static string persistentDataPath { get { return Path.GetFullPath(Engine.PrefsFolder); } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
-		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
 		public static void OpenURL(string url) { Engine.OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
 		public static void Quit()
@@ -31,7 +22,6 @@ namespace UnityEngine
 			Engine.QuitRequested = true;
 		}
 		public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
-		public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
 	}
 
 	public static class Screen
@@ -39,11 +29,8 @@ namespace UnityEngine
 		static int sWidth = 720, sHeight = 1280;
 		public static int width { get { return sWidth; } }
 		public static int height { get { return sHeight; } }
-		public static float dpi { get { return 320f; } }
-		public static int sleepTimeout;
 		public static void SetResolution(int width, int height, bool fullscreen) { sWidth = width; sHeight = height; }
 		internal static void Reset() { sWidth = 720; sHeight = 1280; }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 }

@@ -2,31 +2,23 @@
 // viewport and screen; draws nothing.
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
 
 		public static Camera main
 		{
 			get
 			{
-				foreach (Camera c in FindObjectsOfType<Camera>()) if (c.CompareTag("MainCamera")) return c;
+				foreach (Camera c in FindObjectsOfType<Camera>()) if (c.tag == "MainCamera") return c;
 				return null;
 			}
 		}
 		public float aspect { get { return Screen.width / (float)Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		public Vector3 ViewportToWorldPoint(Vector3 v)
 		{

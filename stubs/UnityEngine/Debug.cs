@@ -13,15 +13,10 @@ namespace UnityEngine
 		}
 		public static void Log(object message) { Write("", message); }
 		public static void Log(object message, Object context) { Write("", message); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
-		public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
 	}
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
 		static Engine() { LayerNames[0] = "Default"; LayerNames[2] = "Ignore Raycast"; LayerNames[5] = "UI"; }
 
 		public static void RegisterScene(string name, Action build) { sScenes[name] = build; }
-		public static bool HasScene(string name) { return sScenes.ContainsKey(name); }
 
 		// Destroys everything, kept objects too, and clears time, input, prefs cache and resources cache (tests).
 		public static void Reset()
@@ -79,7 +78,6 @@ namespace UnityEngine
 			foreach (GameObject go in sObjects.ToArray())
 				if (go.transform.parent == null && !go.mKeep && !go.mDestroyed) DestroyNow(go);
 			sActiveScene = new Scene(name, new List<string>(sScenes.Keys).IndexOf(name));
-			Time.sLevelLoadTime = Time.time;
 			using (DeferActivation()) sScenes[name]();
 			if (op != null) { op.progress = 1f; op.isDone = true; }
 			SceneManager.RaiseSceneChanged(old, sActiveScene);
@@ -277,7 +275,7 @@ namespace UnityEngine
 						if (co.mDone || co.mResumeFrame > Time.frameCount) continue;
 						if (co.mWaitFor != null && !co.mWaitFor.mDone) continue;
 						if (co.mOp != null && !co.mOp.isDone) continue;
-						if ((co.mRealtime ? Time.realtimeSinceStartup : Time.time) + 1e-5f < co.mWakeTime) continue;
+						if (Time.time + 1e-5f < co.mWakeTime) continue;
 						Advance(co);
 					}
 					foreach (var p in mb.mInvokes.ToArray())
@@ -287,7 +285,7 @@ namespace UnityEngine
 
 		internal static void Advance(Coroutine co)
 		{
-			co.mWaitFor = null; co.mOp = null; co.mWakeTime = 0f; co.mRealtime = false;
+			co.mWaitFor = null; co.mOp = null; co.mWakeTime = 0f;
 			while (!co.mDone)
 			{
 				IEnumerator top = co.mStack.Peek();
@@ -303,7 +301,6 @@ namespace UnityEngine
 				object y = top.Current;
 				co.mResumeFrame = Time.frameCount + 1;
 				if (y is WaitForSeconds ws) co.mWakeTime = Time.time + ws.mSeconds;
-				else if (y is WaitForSecondsRealtime wr) { co.mWakeTime = Time.realtimeSinceStartup + wr.mSeconds; co.mRealtime = true; }
 				else if (y is Coroutine other) co.mWaitFor = other;
 				else if (y is AsyncOperation op) co.mOp = op;
 				else if (y is IEnumerator nested) { co.mStack.Push(nested); continue; }

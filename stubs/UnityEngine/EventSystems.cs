@@ -5,12 +5,10 @@ namespace UnityEngine.EventSystems
 {
 	public class UIBehaviour : MonoBehaviour { }
 
-	public class BaseEventData { public BaseEventData(EventSystem eventSystem) { } }
-
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
 		public Vector2 position;
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+		public PointerEventData(EventSystem eventSystem) { }
 	}
 
 	public struct RaycastResult
@@ -25,14 +23,6 @@ namespace UnityEngine.EventSystems
 
 		void OnEnable() { current = this; }
 		void OnDisable() { if (current == this) current = null; }
-
-		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
-		public bool IsPointerOverGameObject(int pointerId)
-		{
-			var results = new List<RaycastResult>();
-			RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, results);
-			return results.Count > 0;
-		}
 
 		// Overlay canvases: a Graphic's world corners are screen pixels; other canvases go through their camera.
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)

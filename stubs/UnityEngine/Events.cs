@@ -11,8 +11,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		protected List<Delegate> mCalls = new List<Delegate>();
-		public void RemoveAllListeners() { mCalls.Clear(); }
-		public int listenerCount { get { return mCalls.Count; } }
 		protected void Add(Delegate d) { mCalls.Add(d); }
 		protected void Remove(Delegate d) { mCalls.Remove(d); }
 		protected Delegate[] Calls() { return mCalls.ToArray(); }

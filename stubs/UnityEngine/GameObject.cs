@@ -40,8 +40,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool isStatic { get; set; }
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -83,25 +81,13 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in mComponents) if (c.GetType().Name == type && !c.mDestroyed) return c;
-			return null;
-		}
 		public Component[] GetComponents(Type type) { return mComponents.FindAll(c => type.IsInstanceOfType(c) && !c.mDestroyed).ToArray(); }
 		public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
 
-		public T GetComponentInChildren<T>(bool includeInactive = false) { T[] all = GetComponentsInChildren<T>(includeInactive); return all.Length > 0 ? all[0] : default(T); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var list = new List<T>();
 			Collect(transform, typeof(T), includeInactive, list);
-			return list.ToArray();
-		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			var list = new List<Component>();
-			Collect(transform, type, includeInactive, list);
 			return list.ToArray();
 		}
 		static void Collect<T>(Transform t, Type type, bool includeInactive, List<T> list)
@@ -139,11 +125,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform) child.gameObject.BroadcastMessage(methodName, value, options);
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -161,8 +142,6 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.AllObjects()) if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { GameObject[] all = FindGameObjectsWithTag(tag); return all.Length > 0 ? all[0] : null; }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			var list = new List<GameObject>();

@@ -8,7 +8,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;
@@ -18,7 +17,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static Vector3 sMouse, sMouseTarget, sTouchStart;
+		static Vector3 sMouse, sMouseTarget;
 		static readonly bool[] sButtons = new bool[3], sButtonsTarget = new bool[3], sButtonsDown = new bool[3], sButtonsUp = new bool[3];
 		static readonly HashSet<string> sHeld = new HashSet<string>(), sTarget = new HashSet<string>(), sDown = new HashSet<string>(), sUp = new HashSet<string>();
 		static Touch sTouch;
@@ -55,7 +54,6 @@ namespace UnityEngine
 			sHeld.Clear(); sHeld.UnionWith(sTarget);
 
 			sTouchCount = Engine.MobilePlatform && (sButtons[0] || sButtonsUp[0]) ? 1 : 0;
-			if (sButtonsDown[0]) sTouchStart = sMouse;
 			sTouch = new Touch
 			{
 				position = sMouse,
@@ -71,21 +69,15 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return sButtonsDown[button]; }
 		public static bool GetMouseButtonUp(int button) { return sButtonsUp[button]; }
 		public static int touchCount { get { return sTouchCount; } }
-		public static bool touchSupported { get { return Engine.MobilePlatform; } }
-		public static bool multiTouchEnabled { get; set; }
 		public static Touch GetTouch(int index)
 		{
 			if (index >= sTouchCount) throw new System.ArgumentException("Index out of bounds.");
 			return sTouch;
 		}
-		public static bool GetKey(KeyCode key) { return sHeld.Contains("key:" + key); }
 		public static bool GetKeyDown(KeyCode key) { return sDown.Contains("key:" + key); }
 		public static bool GetKeyUp(KeyCode key) { return sUp.Contains("key:" + key); }
 		public static bool GetButton(string name) { return sHeld.Contains("button:" + name); }
-		public static bool GetButtonDown(string name) { return sDown.Contains("button:" + name); }
 		public static bool GetButtonUp(string name) { return sUp.Contains("button:" + name); }
-		public static bool anyKeyDown { get { return sDown.Count > 0 || sButtonsDown[0]; } }
-		public static string inputString = "";
 	}
 
 	public enum KeyCode

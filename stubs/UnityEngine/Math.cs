@@ -63,7 +63,6 @@ namespace UnityEngine
 		public void Normalize() { this = normalized; }
 		public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
 		public static Vector3 Normalize(Vector3 v) { return v.normalized; }
-		public static float Magnitude(Vector3 v) { return v.magnitude; }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
@@ -78,9 +77,6 @@ namespace UnityEngine
 		public static Vector3 MoveTowards(Vector3 c, Vector3 target, float maxDelta) { Vector3 d = target - c; float m = d.magnitude; return m <= maxDelta || m == 0 ? target : c + d / m * maxDelta; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
-		public static Vector3 Project(Vector3 v, Vector3 n) { float s = Dot(n, n); return s < 1e-15f ? zero : n * (Dot(v, n) / s); }
-		public static Vector3 Reflect(Vector3 d, Vector3 n) { return -2f * Dot(n, d) * n + d; }
-		public static Vector3 ClampMagnitude(Vector3 v, float max) { return v.sqrMagnitude > max * max ? v.normalized * max : v; }
 		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -160,58 +156,11 @@ namespace UnityEngine
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 		public static float Angle(Quaternion a, Quaternion b) { float d = Math.Min(Math.Abs(Dot(a, b)), 1f); return d > 0.999999f ? 0 : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg; }
 		public Quaternion normalized { get { float m = (float)Math.Sqrt(Dot(this, this)); return m < 1e-12f ? identity : new Quaternion(x / m, y / m, z / m, w / m); } }
-		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
-		{
-			Vector3 a = from.normalized, b = to.normalized;
-			float d = Vector3.Dot(a, b);
-			if (d < -0.999999f)
-			{
-				Vector3 ax = Vector3.Cross(Vector3.right, a);
-				if (ax.sqrMagnitude < 1e-6f) ax = Vector3.Cross(Vector3.up, a);
-				return AngleAxis(180, ax);
-			}
-			Vector3 c = Vector3.Cross(a, b);
-			return new Quaternion(c.x, c.y, c.z, 1 + d).normalized;
-		}
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
-		{
-			Vector3 f = forward.normalized;
-			if (f.sqrMagnitude < 1e-12f) return identity;
-			Vector3 r = Vector3.Cross(up, f);
-			if (r.sqrMagnitude < 1e-12f) return FromToRotation(Vector3.forward, f);
-			r = r.normalized;
-			Vector3 u = Vector3.Cross(f, r);
-			// Matrix columns r, u, f -> quaternion.
-			float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
-			float tr = m00 + m11 + m22;
-			Quaternion q;
-			if (tr > 0) { float s = (float)Math.Sqrt(tr + 1) * 2; q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s); }
-			else if (m00 > m11 && m00 > m22) { float s = (float)Math.Sqrt(1 + m00 - m11 - m22) * 2; q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s); }
-			else if (m11 > m22) { float s = (float)Math.Sqrt(1 + m11 - m00 - m22) * 2; q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s); }
-			else { float s = (float)Math.Sqrt(1 + m22 - m00 - m11) * 2; q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
-			return q.normalized;
-		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			float d = Dot(a, b);
-			if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			if (d > 0.9995f) return Lerp(a, b, t);
-			double th = Math.Acos(d), s = Math.Sin(th);
-			float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
 		{
 			t = Mathf.Clamp01(t);
 			if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-		}
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegrees)
-		{
-			float a = Angle(from, to);
-			return a == 0 ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegrees / a));
 		}
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
@@ -249,11 +198,8 @@ namespace UnityEngine
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
 		public static Color blue { get { return new Color(0, 0, 1, 1); } }
 		public static Color yellow { get { return new Color(1, 0.921568632f, 0.0156862754f, 1); } }
-		public static Color cyan { get { return new Color(0, 1, 1, 1); } }
-		public static Color magenta { get { return new Color(1, 0, 1, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
 		public static Color grey { get { return gray; } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
 		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
 		public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
@@ -297,10 +243,8 @@ namespace UnityEngine
 		public float yMin { get { return Math.Min(mY, mY + mH); } set { float ym = yMax; mY = value; mH = ym - mY; } }
 		public float xMax { get { return Math.Max(mX, mX + mW); } set { mW = value - mX; } }
 		public float yMax { get { return Math.Max(mY, mY + mH); } set { mH = value - mY; } }
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
 		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
 		public bool Contains(Vector3 p) { return Contains((Vector2)p); }
-		public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
 		public static bool operator ==(Rect a, Rect b) { return a.mX == b.mX && a.mY == b.mY && a.mW == b.mW && a.mH == b.mH; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Rect r && this == r; }
@@ -332,7 +276,6 @@ namespace UnityEngine
 		public Ray(Vector3 origin, Vector3 direction) { mOrigin = origin; mDirection = direction.normalized; }
 		public Vector3 origin { get { return mOrigin; } set { mOrigin = value; } }
 		public Vector3 direction { get { return mDirection; } set { mDirection = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return mOrigin + mDirection * distance; }
 		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", mOrigin, mDirection); }
 	}
 
@@ -359,11 +302,7 @@ namespace UnityEngine
 		public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-		public static float InverseLerp(float a, float b, float v) { return a != b ? Clamp01((v - a) / (b - a)) : 0; }
-		public static float LerpAngle(float a, float b, float t) { float d = Repeat(b - a, 360); if (d > 180) d -= 360; return a + d * Clamp01(t); }
-		public static float DeltaAngle(float c, float t) { float d = Repeat(t - c, 360); if (d > 180) d -= 360; return d; }
 		public static float MoveTowards(float c, float t, float maxDelta) { return Math.Abs(t - c) <= maxDelta ? t : c + Math.Sign(t - c) * maxDelta; }
-		public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Tan(float f) { return (float)Math.Tan(f); }
@@ -378,15 +317,11 @@ namespace UnityEngine
 		public static float Log10(float f) { return (float)Math.Log10(f); }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static float Sign(float f) { return f >= 0 ? 1f : -1f; }
-		public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f); }
 		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
-		public static bool IsPowerOfTwo(int v) { return v > 0 && (v & (v - 1)) == 0; }
 	}
 
 	public static class Random
@@ -398,7 +333,6 @@ namespace UnityEngine
 		public static int Range(int min, int max) { return max <= min ? min : mRng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)mRng.NextDouble() * (max - min); }
 		public static float value { get { return (float)mRng.NextDouble(); } }
-		public static Vector2 insideUnitCircle { get { double a = mRng.NextDouble() * Math.PI * 2, r = Math.Sqrt(mRng.NextDouble()); return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r)); } }
 		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 }

@@ -37,15 +37,12 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Engine.ScheduleDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go) go.transform.root.gameObject.mKeep = true;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { T[] all = FindObjectsOfType<T>(); return all.Length > 0 ? all[0] : null; }
-		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -60,16 +57,10 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static Object Instantiate(Object original) { return Clone(original, null, true, null, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, true, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, position, rotation); }
+		public static Object Instantiate(Object original) { return Clone(original); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
 
-		static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+		static Object Clone(Object original)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -79,9 +70,6 @@ namespace UnityEngine
 			using (Engine.DeferActivation())
 			{
 				copy = CloneTree(src, map);
-				Transform t = copy.transform;
-				if (parent != null) t.SetParent(parent, worldStays);
-				if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
 				foreach (Object o in map.Values) if (o is Component) RemapFields(o, map);
 				copy.name = src.name + "(Clone)";
 			}

@@ -28,7 +28,6 @@ namespace UnityEngine
 				if (!string.IsNullOrEmpty(layerName) && Engine.LayerNames[i] == layerName) return i;
 			return -1;
 		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < Engine.LayerNames.Length ? Engine.LayerNames[layer] ?? "" : ""; }
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;

@@ -32,9 +32,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "i"); return v == null ? defaultValue : int.Parse(v); }
 		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "f"); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, "s") ?? defaultValue; }
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key) { Data.Remove(key); }
-		public static void DeleteAll() { Data.Clear(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Engine.PrefsFolder);

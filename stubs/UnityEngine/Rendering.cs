@@ -29,9 +29,6 @@ namespace UnityEngine
 
 		T Get<T>(string key, T def) { object v; return mProps.TryGetValue(key, out v) ? (T)v : def; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 		public void SetColor(string n, Color c) { mProps[n] = c; }
 		public Color GetColor(string n) { return Get(n, Color.white); }
 		public void SetFloat(string n, float v) { mProps[n] = v; }
@@ -41,9 +38,7 @@ namespace UnityEngine
 		public void SetTexture(string n, Texture t) { mProps[n] = t; }
 		public Texture GetTexture(string n) { return Get<Texture>(n, null); }
 		public void SetTextureOffset(string n, Vector2 v) { mProps[n + "_ST_Offset"] = v; }
-		public Vector2 GetTextureOffset(string n) { return Get(n + "_ST_Offset", Vector2.zero); }
 		public void SetTextureScale(string n, Vector2 v) { mProps[n + "_ST_Scale"] = v; }
-		public Vector2 GetTextureScale(string n) { return Get(n + "_ST_Scale", Vector2.one); }
 		public bool HasProperty(string n) { return mProps.ContainsKey(n); }
 		public bool SetPass(int pass) { return true; }
 	}
@@ -66,7 +61,6 @@ namespace UnityEngine
 		}
 		public Texture2D texture { get { return mTexture; } }
 		public Rect rect { get { return mRect; } }
-		public Rect textureRect { get { return mRect; } }
 		public Vector2 pivot { get { return mPivot; } }
 		public float pixelsPerUnit { get { return mPixelsPerUnit; } }
 		public Bounds bounds
@@ -86,12 +80,8 @@ namespace UnityEngine
 		int mMaterialOwner;
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
-		public int sortingLayerID;
 
 		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
-		public bool isVisible { get { return mEnabled && gameObject.activeInHierarchy; } }
-		public Material sharedMaterial { get { return mSharedMaterial; } set { mSharedMaterial = value; mMaterialOwner = 0; } }
-		public Material[] sharedMaterials { get { return mSharedMaterial == null ? new Material[0] : new[] { mSharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
 		// Unity hands each renderer its own copy of the shared material on first access.
 		public Material material
 		{
@@ -116,14 +106,12 @@ namespace UnityEngine
 		public override Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 
-	public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
 		public bool flipX, flipY;
-		public SpriteDrawMode drawMode;
 		public Vector2 size;
 
 		public override Bounds bounds
@@ -147,20 +135,12 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		Vector3[] mPositions = new Vector3[0];
-		public bool useWorldSpace = true;
 		public bool loop;
-		public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
 		public Color startColor = Color.white, endColor = Color.white;
 
 		public int positionCount { get { return mPositions.Length; } set { System.Array.Resize(ref mPositions, value); } }
-		public int numPositions { get { return positionCount; } set { positionCount = value; } }
-		public void SetVertexCount(int count) { positionCount = count; }
-		public void SetPosition(int index, Vector3 position) { mPositions[index] = position; }
 		public Vector3 GetPosition(int index) { return mPositions[index]; }
 		public void SetPositions(Vector3[] positions) { System.Array.Copy(positions, mPositions, System.Math.Min(positions.Length, mPositions.Length)); }
-		public int GetPositions(Vector3[] positions) { int n = System.Math.Min(positions.Length, mPositions.Length); System.Array.Copy(mPositions, positions, n); return n; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
 	public static class GL
@@ -169,23 +149,19 @@ namespace UnityEngine
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void LoadOrtho() { }
-		public static void LoadIdentity() { }
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Vertex3(float x, float y, float z) { }
-		public static void Vertex(Vector3 v) { }
 		public static void Color(UnityEngine.Color c) { }
 	}
 
 	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Color color = Color.white;
 		public int fontSize;
-		public float characterSize = 1f;
 		public TextAnchor anchor;
 		public TextAlignment alignment;
 	}

@@ -58,9 +58,7 @@ namespace UnityEngine
 			if (o != null) { o.name = Path.GetFileName(path); sCache[path] = o; }
 			return o;
 		}
-		public static Object Load(string path, Type type) { Object o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
 		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
 
 		static Object LoadFile(string path)
 		{

@@ -12,9 +12,6 @@ namespace UnityEngine.SceneManagement
 		readonly int mIndex;
 		internal Scene(string name, int index) { mName = name; mIndex = index; }
 		public string name { get { return mName; } }
-		public int buildIndex { get { return mName == null ? -1 : mIndex; } }
-		public bool isLoaded { get { return mName != null; } }
-		public bool IsValid() { return mName != null; }
 	}
 
 	public static class SceneManager
@@ -24,7 +21,6 @@ namespace UnityEngine.SceneManagement
 
 		public static Scene GetActiveScene() { return Engine.sActiveScene; }
 		public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName, null); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.RequestScene(sceneName, null); }
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			var op = new AsyncOperation();
@@ -49,6 +45,5 @@ namespace UnityEngine
 		internal string mScene;
 		public float progress { get; internal set; }
 		public bool isDone { get; internal set; }
-		public bool allowSceneActivation = true;
 	}
 }

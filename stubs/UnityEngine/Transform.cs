@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
-
 	public class Transform : Component, IEnumerable
 	{
 		Vector3 mLocalPosition = Vector3.zero;
@@ -20,12 +18,6 @@ namespace UnityEngine
 		public int childCount { get { return mChildren.Count; } }
 		public Transform GetChild(int index) { return mChildren[index]; }
 		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
-		public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
-		public void SetSiblingIndex(int index) { if (mParent == null) return; mParent.mChildren.Remove(this); mParent.mChildren.Insert(Mathf.Clamp(index, 0, mParent.mChildren.Count), this); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in mChildren.ToArray()) c.SetParent(null, true); }
 
 		public Transform Find(string path)
 		{
@@ -39,7 +31,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string path) { return Find(path); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -72,7 +63,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
 		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
 		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
-		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -88,59 +78,30 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 l = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
 			return new Vector3(Div(l.x, s.x), Div(l.y, s.y), Div(l.z, s.z));
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
 
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) mLocalRotation = mLocalRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self) mLocalRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void Translate(Vector3 t, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(t) : t; }
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
-		public void LookAt(Transform target) { LookAt(target.position); }
+		public void Rotate(float x, float y, float z) { mLocalRotation = mLocalRotation * Quaternion.Euler(x, y, z); }
+		public void Translate(Vector3 t) { position += TransformDirection(t); }
 	}
 
 	public sealed class RectTransform : Transform
 	{
 		public enum Axis { Horizontal = 0, Vertical = 1 }
-		public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
 		public Vector2 sizeDelta = new Vector2(100f, 100f);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-		public Vector2 offsetMin, offsetMax;
 
 		internal override void CopyRect(Transform t)
 		{
 			var r = t as RectTransform;
 			if (r == null) return;
-			r.sizeDelta = sizeDelta; r.pivot = pivot; r.anchorMin = anchorMin; r.anchorMax = anchorMax;
+			r.sizeDelta = sizeDelta; r.pivot = pivot;
 		}
 		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }

@@ -12,9 +12,6 @@ namespace UnityEngine
 		public Camera worldCamera;
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
-		public bool overrideSorting;
-		public float scaleFactor = 1f;
-		public float planeDistance = 100f;
 	}
 }
 
@@ -31,43 +28,29 @@ namespace UnityEngine.UI
 
 	public class MaskableGraphic : Graphic
 	{
-		public bool maskable = true;
 	}
 
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
 		public int fontSize = 14;
-		public FontStyle fontStyle;
 		public TextAnchor alignment;
-		public bool supportRichText = true;
-		public bool resizeTextForBestFit;
-		public float lineSpacing = 1f;
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-		public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
 		public Sprite sprite;
 		public Type type;
-		public FillMethod fillMethod = FillMethod.Radial360;
-		public bool fillClockwise = true;
-		public int fillOrigin;
-		public bool preserveAspect;
 		public float alphaHitTestMinimumThreshold;
 		Sprite mOverrideSprite;
-		float mFillAmount = 1f;
 		public Sprite overrideSprite { get { return mOverrideSprite != null ? mOverrideSprite : sprite; } set { mOverrideSprite = value; } }
-		public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
 		public void SetNativeSize() { RectTransform rt = rectTransform; Sprite s = overrideSprite; if (rt != null && s != null) rt.sizeDelta = s.rect.size; }
 	}
 
 	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
-		public bool IsInteractable() { return interactable && isActiveAndEnabled; }
-		public Graphic targetGraphic;
 	}
 
 	public class Button : Selectable
@@ -85,7 +68,6 @@ namespace UnityEngine.UI
 		float mValue;
 		public SliderEvent onValueChanged = new SliderEvent();
 		public float value { get { return wholeNumbers ? Mathf.Round(mValue) : mValue; } set { Set(value, true); } }
-		public float normalizedValue { get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
 		public void SetValueWithoutNotify(float input) { Set(input, false); }
 		void Set(float input, bool sendCallback)
 		{
@@ -99,14 +81,12 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		public class SubmitEvent : UnityEvent<string> { }
 		public class OnChangeEvent : UnityEvent<string> { }
 		static InputField sFocused;
 		public int characterLimit;
 		public Text textComponent;
 		public Graphic placeholder;
 		string mText = "";
-		public SubmitEvent onEndEdit = new SubmitEvent();
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public string text
 		{
@@ -124,7 +104,6 @@ namespace UnityEngine.UI
 		// The one field that has keyboard focus (as the EventSystem's selection).
 		public bool isFocused { get { return sFocused == this && isActiveAndEnabled; } }
 		public void ActivateInputField() { sFocused = this; }
-		public void DeactivateInputField() { if (sFocused == this) sFocused = null; }
 	}
 
 	public class Dropdown : Selectable
