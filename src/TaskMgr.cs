@@ -33,7 +33,7 @@ public class TaskMgr : MonoBehaviour
     }
     void Update()
     {
-        foreach ( Task task in mCurAvailableTaskList) {
+        foreach ( Task task in mCurAvailableTaskList.ToArray()) {
             if (task.mState == ETaskState.Accepted) {
                 task.Update();
             }

@@ -403,7 +403,7 @@ public class MenuJobTests : GameTest
 	public void Task_TimedTaskFailsWhenItsMinuteRunsOut()
 	{
 		AwardTaken(0, 1);
-		Menu();
+		LevelPage();
 		TaskMgr.OnEvent("LevelFinish", "3");
 		Assert.Equal(0, TaskState(Timed4));
 		TaskMgr.OnEvent("LevelFinish", "2");
@@ -412,6 +412,7 @@ public class MenuJobTests : GameTest
 		Assert.InRange(LeftTime(), 29, 31);
 		Run("wait 31");
 		Assert.Equal(6, TaskState(Timed4));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception: "));
 		TaskMgr.OnEvent("LevelFinish", "4");
 		Assert.Equal(6, TaskState(Timed4));
 	}
