@@ -14,7 +14,7 @@ public static class Program
 		TextReader reader = args.Length > 0 && args[0] != "-" ? File.OpenText(args[0]) : Console.In;
 		string line;
 		while (!Engine.QuitRequested && (line = reader.ReadLine()) != null) Player.Run(line);
-		PlayerPrefs.Save();
+		Engine.Quit();
 		return 0;
 	}
 }

@@ -523,13 +523,20 @@ public class MenuJobTests : GameTest
 		Assert.Equal(0, Pref("SG:CurAwardCount"));
 	}
 
+	// Quitting takes the scene down, so the dial saves its turns and quit time; two hours away credit ten turns.
 	[Fact]
-	public void Sound_TwoHoursAwayCreditTenTurns()
+	public void Sound_QuitKeepsTheTurnsAndTwoHoursAwayCreditTen()
 	{
-		Set("SG:CurRotationCount", 5);
-		CryptoPrefs.SetLong("SG:QuitTime", DateTime.Now.AddHours(-2).ToBinary());
+		AwardTaken(0, 1);
+		Set("SG:CurRotationCount", 40);
 		Menu();
-		Assert.Equal("15", T("SoundGame/SoundGameUI/RotationCount"));
+		Run("wait 28", "call Start OnQuitBtn", "call GlobalObjs OnQuitOKBtn");
+		Assert.Null(GameObject.Find("SoundGame"));
+		CryptoPrefs.SetLong("SG:QuitTime", DateTime.FromBinary(CryptoPrefs.GetLong("SG:QuitTime", 0)).AddHours(-2).ToBinary());
+		PlayerPrefs.Save();
+		Restart();
+		Run("wait 5");
+		Assert.Equal("51", T("SoundGame/SoundGameUI/RotationCount"));
 	}
 
 	// Rules: the rate dialog asks only on the third menu entry of a run, and never once rated.

@@ -15,12 +15,8 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return Engine.MobilePlatform ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer; } }
 
 		public static void OpenURL(string url) { Engine.OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
-		public static void Quit()
-		{
-			foreach (GameObject go in Engine.AllObjects()) go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
-			PlayerPrefs.Save();
-			Engine.QuitRequested = true;
-		}
+		// As in Unity's player, the application quits when the frame ends (Engine.Quit).
+		public static void Quit() { Engine.QuitRequested = true; }
 		public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
 	}
 

@@ -26,6 +26,7 @@ namespace UnityEngine
 		static readonly List<Component> sPendingAwake = new List<Component>();
 		static readonly Dictionary<string, MethodInfo> sMethods = new Dictionary<string, MethodInfo>();
 		static int sDefer;
+		static bool sQuit;
 		static string sPendingScene;
 		static AsyncOperation sPendingOp;
 		internal static bool BuildingAsset;
@@ -41,7 +42,7 @@ namespace UnityEngine
 			foreach (GameObject go in sObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			sObjects.Clear(); sDestroys.Clear(); sPendingStart.Clear(); sPendingAwake.Clear();
 			sPendingScene = null; sPendingOp = null; sActiveScene = default(Scene);
-			QuitRequested = false; MobilePlatform = false; OpenedUrls.Clear(); Log.Clear();
+			QuitRequested = sQuit = false; MobilePlatform = false; OpenedUrls.Clear(); Log.Clear();
 			Time.Reset(); Input.Reset(); Screen.Reset(); PlayerPrefs.Unload(); Resources.Reset(); Physics.Reset(); SceneManager.Reset();
 			Random.InitState(0);
 		}
@@ -66,6 +67,18 @@ namespace UnityEngine
 			Broadcast("LateUpdate");
 			Broadcast("OnGUI");
 			RunDestroys();
+			if (QuitRequested) Quit();
+		}
+
+		// Quitting, as Unity's player does: OnApplicationQuit to every object, then every object is disabled and
+		// destroyed, then the prefs are saved. Application.Quit ends its frame here; the player's end of input calls it.
+		public static void Quit()
+		{
+			if (sQuit) return;
+			sQuit = QuitRequested = true;
+			foreach (GameObject go in AllObjects()) go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+			foreach (GameObject go in sObjects.ToArray()) if (go.transform.parent == null && !go.mDestroyed) DestroyNow(go);
+			PlayerPrefs.Save();
 		}
 
 		static void LoadPendingScene()
