@@ -3,7 +3,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -45,7 +44,7 @@ public static class Player
 			case "key": Pulse(d => Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1]), d)); break;
 			case "button": Pulse(d => Input.SetButton(a[1], d)); break;
 			case "type": Type(line.Trim().Substring(4).Trim()); break;
-			case "call": Call(a[1], a[2], a.Length > 3 ? a[3] : null); break;
+			case "call": Call(a[1], a[2]); break;
 			case "dump": { string s = Dump(a.Length > 1 ? line.Trim().Substring(5) : null); Console.Write(s); return s; }
 			default: Debug.LogError("Unknown command: " + line); break;
 		}
@@ -61,22 +60,24 @@ public static class Player
 		Debug.LogError("type: no focused InputField");
 	}
 
-	// What a UI button wired in the scene does: SendMessage to the object, the argument converted to the
-	// receiving method's parameter type.
-	static void Call(string objName, string method, string arg)
+	// A tap on a button the screen shows: clicks the centre of the shown Button whose onClick (as the scene wires it)
+	// runs that method of that object. Whatever covers it, or its not being interactable, stops it as for a user.
+	static void Call(string objName, string method)
 	{
-		GameObject go = GameObject.Find(objName);
-		if (go == null) { Debug.LogError("call: no active object " + objName); return; }
-		object value = arg;
-		if (arg != null)
-			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+		foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
+			for (int i = 0; i < b.onClick.GetPersistentEventCount(); i++)
 			{
-				MethodInfo m = mb.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (m != null && m.GetParameters().Length == 1)
-					value = Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture);
+				UnityEngine.Object target = b.onClick.GetPersistentTarget(i);
+				if (target == null || target.name != objName || b.onClick.GetPersistentMethodName(i) != method) continue;
+				var corners = new Vector3[4];
+				((RectTransform)b.transform).GetWorldCorners(corners);
+				Vector3 p = (corners[0] + corners[2]) / 2f;
+				Canvas canvas = b.GetComponentInParent<Canvas>();
+				if (canvas.renderMode != RenderMode.ScreenSpaceOverlay) p = (canvas.worldCamera ?? Camera.main).WorldToScreenPoint(p);
+				Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y));
+				return;
 			}
-		go.SendMessage(method, value);
-		Engine.Frame();
+		Debug.LogError("call: no button shown runs " + objName + " " + method);
 	}
 
 	// The stand-in for looking at the screen: the active hierarchy with names, world positions, texts and sprites.

@@ -7,7 +7,7 @@ public static partial class Prefabs
 	static void RegisterMenu()
 	{
 		// Pages are named as TaskStep rows name them ("Normal", "InviteCode"); the invite page takes over the OK
-		// button of its row. Only the code's handlers are wired: buttons here would call the asset, not the clone.
+		// button of its row. The buttons call the row's panel (Instantiate points them at the clone's).
 		Resources.RegisterPrefab("Menu/TaskMenu", () => {
 			GameObject row = Kit.Ui("TaskMenu", null, 0, 0, 600, 220);
 			row.AddComponent<Image>().raycastTarget = false;
@@ -31,15 +31,22 @@ public static partial class Prefabs
 				new TaskInfoPanel.SubInfoPanelDeclaration { m_Name = "Normal", m_Object = normal.gameObject },
 				new TaskInfoPanel.SubInfoPanelDeclaration { m_Name = "InviteCode", m_Object = invite },
 			};
-			panel.m_OkButton = Kit.Button("OkBtn", row.transform, 220, -80, 100, 50).gameObject;
-			panel.m_TakeAwardButton = Kit.Button("TakeAwardBtn", row.transform, 220, -80, 100, 50).gameObject;
-			panel.m_NextButton = Kit.Button("NextBtn", row.transform, 100, -80, 100, 50).gameObject;
-			panel.m_PreviousButton = Kit.Button("PreviousBtn", row.transform, -20, -80, 100, 50).gameObject;
+			panel.m_OkButton = RowButton("OkBtn", row.transform, 220, panel.OnOkBtn);
+			panel.m_TakeAwardButton = RowButton("TakeAwardBtn", row.transform, 220, panel.OnTakeAwardBtn);
+			panel.m_NextButton = RowButton("NextBtn", row.transform, 100, panel.OnNextBtn);
+			panel.m_PreviousButton = RowButton("PreviousBtn", row.transform, -20, panel.OnPreviousBtn);
 			panel.m_LeftTimeBgObj = Kit.Panel("LeftTimeBg", row.transform, -200, -80, 160, 40).gameObject;
 			panel.m_LeftTimeText = Kit.Label("LeftTime", panel.m_LeftTimeBgObj.transform, 0, 0);
 			panel.m_ProgressTextBg = Kit.Panel("ProgressBg", row.transform, 200, 80, 160, 40).gameObject;
 			panel.m_ProgressText = Kit.Label("Progress", panel.m_ProgressTextBg.transform, 0, 0);
 			return row;
 		});
+	}
+
+	static GameObject RowButton(string name, Transform row, float x, UnityEngine.Events.UnityAction action)
+	{
+		Button b = Kit.Button(name, row, x, -80, 100, 50);
+		b.onClick.AddListener(action);
+		return b.gameObject;
 	}
 }

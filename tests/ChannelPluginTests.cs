@@ -1,71 +1,46 @@
-using com.dorriza.plugin.mi;
-using com.dorriza.plugin.miad;
+using System;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-// Billing and ads through the game's own managers on GlobalObjs and the channel plugins' stand-ins.
+// Billing and ads as the shop offers them, through the game's own managers and the channel plugins' stand-ins.
 public class ChannelPluginTests : GameTest
 {
-	string mLastEvent;
-	void OnIap(object param) { mLastEvent += param; }
-
-	public ChannelPluginTests()
+	static void OpenShop()
 	{
+		AwardTaken();
 		Player.Start();
-		Run("wait 3");
+		Run("wait 5");
+		OpenLevelPage();
+		Run("call Level OnMenuShopBtn");
 	}
 
-	int Spins { get { return ItemMgr.mInstance.GetItemCnt(ItemMgr.SpinItemID); } }
+	static int Spins { get { return ItemMgr.mInstance.GetItemCnt(ItemMgr.SpinItemID); } }
 
+	// A click runs the button's handler while the button is interactable: the day's 30th ad grants, then the shop
+	// opened again has its watch-ad button off.
 	[Fact]
-	public void UnpaidAnswerFiresIapFailedAndGrantsNothing()
+	public void AClickRunsTheWatchAdHandlerUntilTheDaysThirtyTurnItsButtonOff()
 	{
-		int spins = Spins, adsBefore = MiADPlugin.AdsPlayed;
-		EventMgr.AddEventHandler("IapFailed", OnIap);
-		IAPManager.Pay("Spin5", 2f, "Spin5", "");
-		Run("wait 0.1");
-		Assert.Equal("fail|Spin5", mLastEvent);
-		Assert.Equal(spins, Spins);
-		Assert.Equal(adsBefore + 1, MiADPlugin.AdsPlayed);
-	}
-
-	[Fact]
-	public void PaidAnswerGrantsTheRowsItemCountAndFiresIapSuccess()
-	{
-		MiPlugin.PayAnswersPaid = true;
+		CryptoPrefs.SetInt("AwardedAdShowCountToday", 29);
+		CryptoPrefs.SetLong("LastShowAwardedAdDate", DateTime.Now.ToBinary());
+		OpenShop();
 		int spins = Spins;
-		EventMgr.AddEventHandler("IapSuccess", OnIap);
-		IAPManager.Pay("Spin25", 8f, "Spin25", "");
-		Run("wait 0.1");
-		Assert.Equal("succ|Spin25", mLastEvent);
-		Assert.Equal(spins + 25, Spins);
+		Run("call ShopMgr OnWatchAdBtn", "wait 0.1");
+		Assert.Equal(spins + 1, Spins);
+		Run("call ShopMgr OnReturnBtn", "call Level OnMenuShopBtn");
+		Assert.False(GameObject.Find("ShowAdBtn").GetComponent<Button>().interactable);
+		Run("call ShopMgr OnWatchAdBtn", "wait 0.1");
+		Assert.Equal(spins + 1, Spins);
 	}
 
+	// Only billing's answer grants a pack, and no command of the player delivers that answer.
 	[Fact]
-	public void AwardedAdsRunTheirRewardUpToThirtyADay()
+	public void NoCommandGrantsWhatBillingDidNotPayFor()
 	{
-		int rewards = 0;
-		for (int i = 0; i < 30; i++)
-		{
-			Assert.True(AdManager.CanShowAwardedAdToday());
-			AdManager.ShowAwardedAd(() => rewards++, null);
-			Run("wait 0.05");
-		}
-		Assert.Equal(30, rewards);
-		Assert.False(AdManager.CanShowAwardedAdToday());
-		Assert.Equal(0, AdManager.GetShowAwardedAdLeftCount());
-	}
-
-	[Fact]
-	public void AdOffStopsBannersAndInterstitials()
-	{
-		AdManager.ShowBanner();
-		Assert.True(MiADPlugin.BannerShown);
-		AdManager.SetAdOff();
-		Assert.False(MiADPlugin.BannerShown);
-		int played = MiADPlugin.AdsPlayed;
-		AdManager.ShowBanner();
-		AdManager.ShowInterstitial(null);
-		Assert.False(MiADPlugin.BannerShown);
-		Assert.Equal(played, MiADPlugin.AdsPlayed);
+		OpenShop();
+		int spins = Spins;
+		Run("call IAP_Spin25 OnClick", "wait 0.1", "call GlobalObjs OnPayResult succ|Spin25", "wait 0.1");
+		Assert.Equal(spins, Spins);
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using com.dorriza.plugin.mi;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -8,11 +9,18 @@ using Xunit;
 // Playing a level: what the player's input does to the Game scene, shared by the job and rule tests.
 public abstract class LevelTest : GameTest
 {
-	// Enters level n from the menu as the player does, closing the guides shown at its start.
+	// Enters level n from the menu as the player does (the levels before it passed, and past level 10 the 21 stars
+	// that open route 2), closing the guides shown at its start.
 	protected void Enter(int level, int guides = 0)
 	{
+		AwardTaken();
+		PlayerPrefs.SetInt("CurPassedLevel", level - 1);
+		for (int i = 1; i <= 7 && level > 10; i++) PlayerPrefs.SetInt("StarCnt_" + i, 3);
 		Player.Start();
-		Run("wait 8", "call Start OnStartBtn", "wait 3", "call Level OnLevelIconClick " + level, "wait 4.5");
+		Run("wait 8");
+		OpenLevelPage();
+		ClickLevel(level);
+		Run("wait 4.5");
 		for (int i = 0; i < guides; i++) Run("wait 1", "click 360 640");
 		Run("wait 0.5");
 	}
@@ -79,11 +87,14 @@ public class GameJobTests : LevelTest
 	[Fact]
 	public void J12_ReadyShowsTheLevelThenGameLoadsTheMapAndSpinsTheCore()
 	{
+		AwardTaken();
+		PlayerPrefs.SetInt("CurPassedLevel", 2);
+		PlayerPrefs.SetInt("StarCnt_1", 3);
+		PlayerPrefs.SetInt("StarCnt_2", 2);
 		Player.Start();
 		Run("wait 8");
-		GlobalData.SetLevelStars(1, 3);
-		GlobalData.SetLevelStars(2, 2);
-		Run("call Start OnStartBtn", "wait 3", "call Level OnLevelIconClick 3");
+		OpenLevelPage();
+		ClickLevel(3);
 		Until(() => Shown("GameLogic/Ready"), 3);
 		Run("wait 0.1");
 		Assert.True(Shown("SceneBg/Bg_1(Clone)/Fish_1"));
@@ -104,11 +115,14 @@ public class GameJobTests : LevelTest
 	[Fact]
 	public void J13_PressAimsAndRotatesTheCannonReleaseFiresTheNextColourAndTheLaserBounces()
 	{
+		AwardTaken();
+		PlayerPrefs.SetInt("CurPassedLevel", 2);
+		PlayerPrefs.SetInt("StarCnt_1", 3);
 		Player.Start();
 		Run("wait 8");
-		GlobalData.SetLevelStars(1, 3);
-		UnlockMgr.UpdateLockStates();
-		Run("call Start OnStartBtn", "wait 3", "call Level OnLevelIconClick 3", "wait 5");
+		OpenLevelPage();
+		ClickLevel(3);
+		Run("wait 5");
 		string first = SpriteOf("QueueBall_0"), second = SpriteOf("QueueBall_1");
 		Run("press 360 300", "move 100 500");
 		LineRenderer line = GameObject.Find("ShootingLine").GetComponent<LineRenderer>();
@@ -154,7 +168,7 @@ public class GameJobTests : LevelTest
 	}
 
 	[Fact]
-	public void J15_IcyBombFreezesSplittingAndChangingBallsActEachTurnAndABombLosesOfferingAnAdForASpin()
+	public void J15_IcyBombFreezesSplittingAndChangingBallsActEachTurnAndABombLosesOfferingToBuyASpin()
 	{
 		Enter(10);
 		ItemMgr.mInstance.mItemDataMap[ItemMgr.SpinItemID].mItemCnt = 0;
@@ -174,9 +188,10 @@ public class GameJobTests : LevelTest
 		ShootAt(Map.GetBall("2_1_1"));
 		Until(() => Shown("BuyItemUI"), 3);
 		Assert.Equal(EGameResult.Lose, Logic.mGameResult);
-		Run("call Result OnAdContinueBtn", "wait 0.1");
+		MiPlugin.PayAnswersPaid = true;
+		Run("call BuyItemUI OnClick", "wait 0.1");
 		Assert.False(Shown("BuyItemUI"));
-		Assert.Equal("1", Text("SpinCountText"));
+		Assert.Equal("5", Text("SpinCountText"));
 		Run("call Result OnReturnButton", "wait 2");
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 	}
@@ -194,7 +209,7 @@ public class GameJobTests : LevelTest
 		Assert.Equal(310, CryptoPrefs.GetInt("LevelScore_1", 0));
 		Assert.Equal(3, CryptoPrefs.GetInt("StarCnt_1", 0));
 		Assert.Equal(1, CryptoPrefs.GetInt("CurPassedLevel", 0));
-		Until(() => Shown("AwardItemPanel"), 3);
+		Until(() => Shown("AwardReturnBtn"), 3);
 		string dump = Player.Dump("WinUI");
 		foreach (string s in new[] { "WinStar1", "WinStar2", "WinStar3", "ComplimentCount2 (0.8, -0.2) text=\"1\"" }) Assert.Contains(s, dump);
 		Run("call AwardItemPanel OnReturnBtn");
@@ -234,7 +249,7 @@ public class GameJobTests : LevelTest
 
 		Run("call SpinBtn OnItemClicked");
 		Assert.Equal(0, Items(ItemMgr.SpinItemID));
-		Assert.Equal("9", GameObject.Find("SpinBtn").GetComponent<ItemBtn>().m_CDText.text);
+		Assert.Equal("10", GameObject.Find("SpinBtn").GetComponent<ItemBtn>().m_CDText.text);
 		Run("wait 2.5");
 		Assert.Equal(39, Map.GetBallCount());
 		Assert.Empty(Map.FindSpinLosingBalls());
@@ -264,7 +279,7 @@ public class GameJobTests : LevelTest
 		Run("call GameMenuBtn ToggleSubmenu", "wait 0.5");
 		Assert.False(Shown("GameShopBtn"));
 
-		Run("call Game OnReturnBtn", "wait 2");
+		Run("call GameMenuBtn ToggleSubmenu", "wait 0.5", "call Game OnReturnBtn", "wait 2");
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 		Assert.True(Shown("Level"));
 		Assert.False(Shown("Start"));

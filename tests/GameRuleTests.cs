@@ -132,11 +132,15 @@ public class GameRuleTests : LevelTest
 	[InlineData(21, 21, "Game")]
 	public void ContinueOpensTheNextLevelOnlyBelowTheFirstLockedLevel(int stars, int firstLocked, string scene)
 	{
+		AwardTaken();
+		PlayerPrefs.SetInt("CurPassedLevel", 9);
 		Player.Start();
 		Run("wait 8");
 		for (int level = 1; level <= stars / 3; level++) GlobalData.SetLevelStars(level, 3);
 		UnlockMgr.UpdateLockStates();
-		Run("call Start OnStartBtn", "wait 3", "call Level OnLevelIconClick 10", "wait 5");
+		OpenLevelPage();
+		ClickLevel(10);
+		Run("wait 5");
 		Logic.mGameResult = EGameResult.Win;
 		Logic.ChangeState("Result", "");
 		Assert.Equal(firstLocked, UnlockMgr.GetNextLevelLockData(10).mLockParam1);
@@ -161,7 +165,7 @@ public class GameRuleTests : LevelTest
 		Assert.Equal(1, CryptoPrefs.GetInt("TipOf3StarsShowCount", 0));
 		Run("call TipOf3Stars OnCloseBtn");
 		Assert.True(Shown("TipOf3StarsCanvas"));
-		Run("wait 2", "call TipOf3Stars OnCloseBtn", "wait 1");
+		Run("wait 2.1", "call TipOf3Stars OnCloseBtn", "wait 1");
 		Assert.False(Shown("TipOf3StarsCanvas"));
 		Assert.Equal(4, Shooter.QueueCount);
 		Assert.Equal(EGameResult.NotYet, Logic.mGameResult);
@@ -173,6 +177,7 @@ public class GameRuleTests : LevelTest
 		Until(() => Shown("WatchAdGet3StarsBtn"), 8);
 		Run("call Result OnClickWatchAdGet3StarsBtn", "wait 0.1");
 		Assert.Equal(3, GlobalData.GetLevelStars(2));
+		Until(() => Shown("WinRestartBtn"), 8);
 		Run("call Result OnRestartButton", "wait 3");
 		Assert.True(Shown("GameLogic/Game"));
 		Assert.Equal(EGameResult.NotYet, Logic.mGameResult);

@@ -21,31 +21,16 @@ public class MenuJobTests : GameTest
 	static int Items(ushort id) { return ItemMgr.mInstance.GetItemCnt(id); }
 	static int Pref(string key) { return PlayerPrefs.GetInt(key, -1); }
 	static void Set(string key, int value) { PlayerPrefs.SetInt(key, value); }
-	static Transform Icon(int route, int m) { return GameObject.Find("MenuMgr/Level/LevelIconRoot/Route_" + route + "/Level_" + m).transform; }
-	static string Stars(int m) { return Icon(1, m).Find("Stars").GetComponent<SpriteRenderer>().sprite.name; }
+	static string Stars(int m) { return Icon(m).Find("Stars").GetComponent<SpriteRenderer>().sprite.name; }
 	static string Line(int route) { return GameObject.Find("MenuMgr/Level/LevelIconRoot/Route_" + route + "/SplitLine/StarCount").GetComponent<TextMesh>().text; }
 	static string Scene() { return SceneManager.GetActiveScene().name; }
-	static void ClickIcon(int route, int m)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(Icon(route, m).position);
-		Assert.InRange(p.y, 0, Screen.height);
-		Run("click " + (int)p.x + " " + (int)p.y);
-	}
-
-	// The daily reward last taken daysAgo, with the saved streak number (one past the claimed day).
-	static void AwardTaken(int daysAgo, int number)
-	{
-		DateTime d = DateTime.Now.AddDays(-daysAgo);
-		Set("LastAward_Year", d.Year); Set("LastAward_Month", d.Month); Set("LastAward_Day", d.Day);
-		Set("LastAwardDayNumber", number);
-	}
 	static void Stars(int passed, params int[] stars)
 	{
 		Set("CurPassedLevel", passed);
 		for (int i = 0; i < stars.Length; i++) Set("StarCnt_" + (i + 1), stars[i]);
 	}
 	static void Menu() { Player.Start(); Run("wait 5"); }
-	static void LevelPage() { Menu(); Run("call Start OnStartBtn", "wait 3"); }
+	static void LevelPage() { Menu(); OpenLevelPage(); }
 	static void TakeAward() { Run("call AwardMgr OnTakeAwardBtn", "call AwardMgr OnCloseBtn", "call AwardMgr OnCloseBtn"); }
 
 	[Fact]
@@ -62,7 +47,7 @@ public class MenuJobTests : GameTest
 		Assert.True(On("StartUI"));
 		Run("wait 0.3");
 		Assert.True(On("LevelUI") && !On("StartUI"));
-		Run("call Level OnMenuReturnBtn", "wait 3");
+		Run("wait 1", "click 650 640", "call Level OnMenuReturnBtn", "wait 3");
 		Assert.True(On("StartUI") && !On("LevelUI"));
 		GlobalData.sCurPassedLevel = 4;
 		Run("call Start OnQuitBtn", "call GlobalObjs OnQuitOKBtn");
@@ -121,19 +106,19 @@ public class MenuJobTests : GameTest
 		Assert.Equal("5", T("LevelUI/StarCount"));
 		Assert.Equal("Stars_3", Stars(1));
 		Assert.Equal("Stars_2", Stars(2));
-		Assert.False(Icon(1, 3).Find("Stars").gameObject.activeSelf);
-		Assert.Equal(Icon(1, 3), GameObject.Find("CurLevelGlow").transform.parent);
+		Assert.False(Icon(3).Find("Stars").gameObject.activeSelf);
+		Assert.Equal(Icon(3), GameObject.Find("CurLevelGlow").transform.parent);
 		Assert.Equal("15", Line(1));
 
-		Vector3 p = Camera.main.WorldToScreenPoint(Icon(1, 3).position);
-		float y = Icon(1, 3).position.y;
+		Vector3 p = Camera.main.WorldToScreenPoint(Icon(3).position);
+		float y = Icon(3).position.y;
 		Run("press " + (int)p.x + " " + (int)p.y, "move " + (int)p.x + " " + ((int)p.y - 150), "move " + (int)p.x + " " + ((int)p.y - 150), "release " + (int)p.x + " " + ((int)p.y - 150), "wait 2");
-		Assert.Equal(y - 1.5f, Icon(1, 3).position.y, 2);
+		Assert.Equal(y - 1.5f, Icon(3).position.y, 2);
 		Assert.True(On("LevelUI") && !On("LoadingCanvas"));
-		ClickIcon(1, 4);
+		ClickLevel(4);
 		Run("wait 2");
 		Assert.True(On("LevelUI") && !On("LoadingCanvas"));
-		ClickIcon(1, 2);
+		ClickLevel(2);
 		Assert.True(Shows("LoadingCanvas", 1));
 		Assert.Equal(2, GlobalData.sCurLevel);
 		Run("wait 1");
@@ -221,15 +206,22 @@ public class MenuJobTests : GameTest
 		Assert.Equal(1, Pref("SG:CurItemIdx"));
 	}
 
+	// Only the third menu entry of a run asks: No hides the dialog, Yes (in a new run) opens the store.
 	[Fact]
 	public void J9_RateDialogOnTheThirdMenuEntryOpensTheStore()
 	{
 		Menu();
-		Run("scene Menu", "wait 1", "scene Menu", "wait 1");
-		Assert.True(On("RateMgr/RateUI"));
+		Assert.False(Shows("RateMgr/RateUI", 1));
+		Run("scene Menu");
+		Assert.False(Shows("RateMgr/RateUI", 1));
+		Run("scene Menu");
+		Assert.True(Shows("RateMgr/RateUI", 1));
 		Run("call RateMgr OnNoBtn");
 		Assert.False(On("RateMgr/RateUI"));
-		Run("call RateMgr ShowRateDialog", "call RateMgr OnYesBtn");
+		Run("scene Menu");
+		Assert.False(Shows("RateMgr/RateUI", 1));
+		Restart();
+		Run("wait 5", "scene Menu", "wait 1", "scene Menu", "wait 1", "call RateMgr OnYesBtn");
 		Assert.False(On("RateMgr/RateUI"));
 		Assert.Equal(new[] { "http://app.mi.com/" }, Engine.OpenedUrls);
 		Assert.Equal(1, Pref("IsRated"));
@@ -264,7 +256,8 @@ public class MenuJobTests : GameTest
 		Run("call Start OnClickGameCenterBtn", "wait 2");
 		Assert.Empty(Engine.OpenedUrls);
 		Assert.True(On("StartUI"));
-		Run("call Start OnStartBtn", "wait 3", "call Level OnMenuShareBtn");
+		OpenLevelPage();
+		Run("call Level OnMenuShareBtn");
 		Assert.Equal(new[] { "http://app.mi.com/" }, Engine.OpenedUrls);
 	}
 
@@ -372,7 +365,7 @@ public class MenuJobTests : GameTest
 		LevelPage();
 		Assert.False(UnlockMgr.IsUnlocked(1));
 		Assert.Equal("1", Line(1));
-		ClickIcon(2, 1);
+		ClickLevel(11);
 		Assert.False(Shows("LoadingCanvas", 2));
 	}
 
@@ -385,7 +378,7 @@ public class MenuJobTests : GameTest
 		Assert.True(UnlockMgr.IsUnlocked(1) && !UnlockMgr.IsUnlocked(2));
 		Assert.False(On("MenuMgr/Level/LevelIconRoot/Route_1/SplitLine/StarCount"));
 		Assert.Equal("25", Line(2));
-		ClickIcon(2, 1);
+		ClickLevel(11);
 		Assert.True(Shows("LoadingCanvas", 2));
 		Assert.Equal(11, GlobalData.sCurLevel);
 	}
@@ -436,7 +429,8 @@ public class MenuJobTests : GameTest
 
 	static void EnterInviteCode(string code)
 	{
-		Run("call CodeInput ActivateInputField", "type " + code);
+		Tap(GameObject.Find("CodeInput").transform.position);
+		Run("type " + code);
 		Assert.Equal(code, GameObject.Find("CodeInput").GetComponent<InputField>().text);
 		Run("call TaskMenuPrefab1 OnNextBtn");
 	}
@@ -539,20 +533,7 @@ public class MenuJobTests : GameTest
 		Assert.Equal("51", T("SoundGame/SoundGameUI/RotationCount"));
 	}
 
-	// Rules: the rate dialog asks only on the third menu entry of a run, and never once rated.
-	[Fact]
-	public void Rate_FirstSecondAndFourthEntriesDoNotAsk()
-	{
-		Menu();
-		Assert.False(Shows("RateMgr/RateUI", 1));
-		Run("scene Menu");
-		Assert.False(Shows("RateMgr/RateUI", 1));
-		Run("scene Menu");
-		Assert.True(Shows("RateMgr/RateUI", 1));
-		Run("scene Menu");
-		Assert.False(Shows("RateMgr/RateUI", 1));
-	}
-
+	// Rules: a rated player is never asked.
 	[Fact]
 	public void Rate_ARatedPlayerIsNeverAsked()
 	{

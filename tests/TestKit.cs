@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -68,6 +69,31 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected static void Run(params string[] commands) { foreach (string c in commands) Player.Run(c); }
+
+	// The daily reward last taken daysAgo, with the saved streak number (one past the claimed day); taken today, its
+	// dialog does not cover the start page.
+	protected static void AwardTaken(int daysAgo = 0, int number = 1)
+	{
+		DateTime d = DateTime.Now.AddDays(-daysAgo);
+		PlayerPrefs.SetInt("LastAward_Year", d.Year); PlayerPrefs.SetInt("LastAward_Month", d.Month); PlayerPrefs.SetInt("LastAward_Day", d.Day);
+		PlayerPrefs.SetInt("LastAwardDayNumber", number);
+	}
+
+	// A tap at a screen point (an overlay canvas's world position is one).
+	protected static void Tap(Vector3 p) { Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y)); }
+	protected static Transform Icon(int level) { return GameObject.Find("MenuMgr/Level/LevelIconRoot/Route_" + ((level - 1) / 10 + 1) + "/Level_" + ((level - 1) % 10 + 1)).transform; }
+	protected static void ClickLevel(int level)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(Icon(level).position);
+		Assert.InRange(p.y, 0, Screen.height);
+		Tap(p);
+	}
+	// From the start page to the level page, tapping away the guide shown there with no stars.
+	protected static void OpenLevelPage()
+	{
+		Run("call Start OnStartBtn", "wait 3");
+		if (GameObject.Find("GuideMgr/GuideCanvas") != null) Run("click 650 640");
+	}
 
 	public virtual void Dispose()
 	{

@@ -1,4 +1,5 @@
-// Plain stand-in for Unity's EventSystem: enough to tell whether the pointer is over a raycast target of the UI.
+// Plain stand-in for Unity's EventSystem: the raycast targets of the UI under the pointer, topmost first, and the
+// pointer click that its input module delivers to a Button or an InputField.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -20,9 +21,30 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current { get; set; }
+		GameObject mPressed;
 
 		void OnEnable() { current = this; }
 		void OnDisable() { if (current == this) current = null; }
+
+		// The input module: a press and a release over the same element click the Button it belongs to (when that
+		// Button is interactable) or focus the InputField. The element is the first one up from the topmost target.
+		void Update()
+		{
+			if (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonUp(0)) return;
+			var hits = new List<RaycastResult>();
+			RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, hits);
+			UI.Selectable target = null;
+			for (Transform t = hits.Count > 0 ? hits[0].gameObject.transform : null; t != null && target == null; t = t.parent)
+				foreach (UI.Selectable s in t.GetComponents<UI.Selectable>())
+					if ((s is UI.Button || s is UI.InputField) && s.isActiveAndEnabled) target = s;
+			if (Input.GetMouseButtonDown(0)) { mPressed = target ? target.gameObject : null; return; }
+			if (target && target.gameObject == mPressed && target.interactable)
+			{
+				if (target is UI.Button b) b.onClick.Invoke();
+				else ((UI.InputField)target).ActivateInputField();
+			}
+			mPressed = null;
+		}
 
 		// Overlay canvases: a Graphic's world corners are screen pixels; other canvases go through their camera.
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
@@ -45,6 +67,18 @@ namespace UnityEngine.EventSystems
 				if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y)
 					raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
 			}
+			raycastResults.Sort((a, b) => DrawOrder(b.gameObject).CompareTo(DrawOrder(a.gameObject)));
+		}
+
+		// Overlay canvases are drawn over camera ones, then by sorting order, then in hierarchy order.
+		static string DrawOrder(GameObject go)
+		{
+			Canvas canvas = go.GetComponentInParent<Canvas>();
+			string path = "";
+			Transform t = go.transform;
+			for (; t.parent != null; t = t.parent) path = t.GetSiblingIndex().ToString("D4") + "/" + path;
+			path = Engine.AllObjects().IndexOf(t.gameObject).ToString("D6") + "/" + path;
+			return (canvas.renderMode == RenderMode.ScreenSpaceOverlay ? "1" : "0") + (canvas.sortingOrder + 50000).ToString("D6") + path;
 		}
 	}
 }

@@ -14,6 +14,10 @@ namespace UnityEngine.Events
 		protected void Add(Delegate d) { mCalls.Add(d); }
 		protected void Remove(Delegate d) { mCalls.Remove(d); }
 		protected Delegate[] Calls() { return mCalls.ToArray(); }
+		// The scene builders stand in for scene files, so their listeners count as the persistent (inspector) ones.
+		public int GetPersistentEventCount() { return mCalls.Count; }
+		public Object GetPersistentTarget(int index) { return mCalls[index].Target as Object; }
+		public string GetPersistentMethodName(int index) { return mCalls[index].Method.Name; }
 
 	}
 

@@ -161,6 +161,8 @@ namespace UnityEngine
 		static object Remap(object v, Dictionary<Object, Object> map)
 		{
 			if (v is Object uo) return map.TryGetValue(uo, out Object n) ? n : v;
+			// A listener on an object of the clone calls the clone, as Unity remaps persistent listeners.
+			if (v is Delegate d && d.Target is Object dt && map.TryGetValue(dt, out Object nt)) return Delegate.CreateDelegate(d.GetType(), nt, d.Method);
 			if (v is IList list && !(v is string))
 			{
 				if (!list.IsReadOnly || v is Array)

@@ -17,6 +17,7 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.mParent != null) t = t.mParent; return t; } }
 		public int childCount { get { return mChildren.Count; } }
 		public Transform GetChild(int index) { return mChildren[index]; }
+		public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
 		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 
 		public Transform Find(string path)
