@@ -167,7 +167,7 @@ public class MenuJobTests : GameTest
 		Run("call TaskButtonGroup OnTaskButtonClicked");
 		Assert.Contains("1/5", Player.Dump("TaskMenuPrefab0"));
 		Assert.True(On("TaskMenuPrefab0", "OkBtn") && On("TaskMenuPrefab1", "NextBtn"));
-		Run("call TaskMenuPrefab0 OnOkBtn", "call TaskButtonGroup OnCloseBtn");
+		Run("call TaskMenuPrefab0 OnOkBtn");
 		Assert.Equal(ETaskState.Accepted, TaskMgr.CurAvailableTaskList[0].mState);
 
 		TaskMgr.OnEvent("LevelFinish", "5");
