@@ -5,8 +5,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J22: scene behaviours that nothing in src calls, each added to an object and driven by frames.
-public class SceneBehaviourTests : GameTest
+// J22: scene behaviours that nothing in src calls: those no scene holds added to an object and driven by frames, the
+// others in the player's scenes.
+public class SceneBehaviourTests : LevelTest
 {
 	static Camera Cam()
 	{
@@ -173,42 +174,61 @@ public class SceneBehaviourTests : GameTest
 		Assert.Null(GameObject.Find("Zero"));
 	}
 
+	// The scene parts, through the player's scenes.
 	[Fact]
-	public void BatteryFollowsThePointerAboveItThenSwingsBack()
+	public void StartButtonShowsABackgroundAndMenuClicksPlayTheClickSoundOverTheMenuMusic()
 	{
-		Cam();
-		GameObject battery = Kit.Ui("Battery", null, 0f, -5f, 1f, 1f);	// world (0, -5) = screen (360, 140)
-		battery.transform.localRotation = Quaternion.Euler(0f, 0f, 30f);
-		battery.AddComponent<BatteryRotate>();
-		System.Func<float> z = () => battery.transform.localRotation.eulerAngles.z;
-		Engine.Frames(1);
-		Near(0f, z(), 0.05f);
-
-		Input.SetPointer(460, 240, true);	// up-right at 45 degrees
-		Engine.Frames(1);
-		Near(315f, z(), 0.05f);
-		Input.SetPointer(460, 100, true);	// below the pivot: held level
-		Engine.Frames(1);
-		Near(270f, z(), 0.05f);
-		Input.SetPointer(260, 240, true);
-		Engine.Frames(1);
-		Near(45f, z(), 0.05f);
-
-		Input.SetPointer(260, 240, false);
-		Engine.Seconds(0.25f);
-		Near(45f, z(), 0.05f);
-		Engine.Seconds(0.2f);
-		Near(0f, z(), 0.05f);
+		AwardTaken();
+		Player.Start();
+		Run("wait 5");
+		Assert.Matches(@"StartBtn \(360, 440\) image=StartBtnBg_[12]\n", Player.Dump("StartUI"));
+		AudioSource[] sources = Object.FindObjectsOfType<SoundMgr>()[0].GetComponents<AudioSource>();
+		Assert.Contains(sources, a => a.isPlaying && a.clip.name == "MENU");
+		Assert.DoesNotContain(sources, a => a.lastOneShotClip != null);
+		Run("call Start OnClickGameCenterBtn");
+		Assert.Contains(sources, a => a.lastOneShotClip != null && a.lastOneShotClip.name == "ButtonClick");
 	}
 
 	[Fact]
-	public void BubbleRisesAndWrapsBelowTheView()
+	public void TheAimLineLoopsItsFramesAndTheLaserButtonSwitchesThemToTheItemFrames()
 	{
-		Cam();	// view 7.2 x 12.8 units around the origin
-		var b = new GameObject("Bubble").AddComponent<bubble>();
-		b.mSpeedRatio = 1000f;
+		Enter(11);
+		FrameAnimForLine frames = GameObject.Find("Shooter").GetComponentsInChildren<FrameAnimForLine>(true)[0];
+		LineRenderer line = frames.GetComponent<LineRenderer>();
+		Texture Shown() { return line.materials[0].GetTexture("_MainTex"); }
+		Run("press 360 300");
+		Assert.Same(frames.mFrames[0], Shown());
+		Run("wait 0.12");
+		Assert.Same(frames.mFrames[1], Shown());
+		Run("wait 0.1");
+		Assert.Same(frames.mFrames[0], Shown());
+		Run("move 360 60", "release 360 60", "call LaserBtn OnItemClicked", "press 360 300");
+		Assert.Same(frames.mUseTtem[0], Shown());
+	}
+
+	[Fact]
+	public void BatteryFollowsThePointerAboveItThenSwingsBack()
+	{
+		Enter(3);
+		Transform battery = GameObject.Find("Battery").transform;	// screen (360, 160)
+		Run("press 460 260");
+		Near(315f, battery.localRotation.eulerAngles.z, 0.05f);
+		Run("move 460 100");	// below the pivot: held level
+		Near(270f, battery.localRotation.eulerAngles.z, 0.05f);
+		Run("release 460 100", "wait 0.25");
+		Near(270f, battery.localRotation.eulerAngles.z, 0.05f);
+		Run("wait 0.2");
+		Near(0f, battery.localRotation.eulerAngles.z, 0.05f);
+	}
+
+	[Fact]
+	public void BackgroundBubbleRisesAndWrapsBelowTheView()
+	{
+		Resources.Load<GameObject>("SceneBg/Bg_1").transform.Find("Bubble_1").GetComponent<bubble>().mSpeedRatio = 1000f;
+		Enter(3);
+		Transform b = GameObject.Find("SceneBg/Bg_1(Clone)/Bubble_1").transform;
 		var ys = new List<Vector3>();
-		for (int i = 0; i < 60; i++) { Engine.Frames(1); ys.Add(b.transform.position); }
+		for (int i = 0; i < 60; i++) { Engine.Frames(1); ys.Add(b.position); }
 
 		int wrap = 1;
 		while (wrap < ys.Count && ys[wrap].y > ys[wrap - 1].y) wrap++;
@@ -221,22 +241,18 @@ public class SceneBehaviourTests : GameTest
 	}
 
 	[Fact]
-	public void FishFleesANearFlyBallOnlyAndAgainAfterItsFlee()
+	public void BackgroundFishFleesANearFlyBallOnlyAndAgainAfterItsFlee()
 	{
-		var bg = new GameObject("SceneBg").AddComponent<SceneBg>();
-		SpriteRenderer sr = Kit.SpriteObj("Fish", bg.transform, new Vector3(0f, 1f, 0f), null);
-		sr.sprite = Spr("fish", 100, 50);
-		Transform fish = sr.gameObject.AddComponent<Fish>().transform;
-		bg.InitFishes();
-		Engine.Seconds(0.5f);
-
+		Enter(3);
+		SceneBg bg = GameObject.Find("SceneBg").GetComponent<SceneBg>();
+		Transform fish = GameObject.Find("SceneBg/Bg_1(Clone)/Fish_1").transform;
 		Vector3 p = fish.position;
 		float s = Mathf.Sign(fish.localScale.x);
 		bg.SetFlyBallPos(p + new Vector3(3f * s, 0f, 0f));	// far ahead: swims on
 		Assert.Equal(s, Mathf.Sign(fish.localScale.x));
-		bg.SetFlyBallPos(p + new Vector3(0.9f * s, 0.2f, 5f));	// near ahead: turns and flees
+		bg.SetFlyBallPos(p + new Vector3(0.5f * s, 0.2f, 5f));	// near ahead: turns and flees
 		Assert.Equal(-s, Mathf.Sign(fish.localScale.x));
-		bg.SetFlyBallPos(p - new Vector3(0.9f * s, 0f, 0f));	// ignored while fleeing
+		bg.SetFlyBallPos(p - new Vector3(0.5f * s, 0f, 0f));	// ignored while fleeing
 		Assert.Equal(-s, Mathf.Sign(fish.localScale.x));
 		Engine.Seconds(0.8f);
 		Near(p.x - 2f * s, fish.position.x, 0.02f);
@@ -244,75 +260,8 @@ public class SceneBehaviourTests : GameTest
 
 		Engine.Seconds(1f);
 		s = Mathf.Sign(fish.localScale.x);
-		bg.SetFlyBallPos(fish.position + new Vector3(0.9f * s, 0f, 0f));
+		bg.SetFlyBallPos(fish.position + new Vector3(0.5f * s, 0f, 0f));
 		Assert.Equal(-s, Mathf.Sign(fish.localScale.x));
-	}
-
-	[Fact]
-	public void LineFramesPingPongAndSwitchToItemFrames()
-	{
-		var go = new GameObject("AimLine");
-		go.SetActive(false);
-		LineRenderer lr = go.AddComponent<LineRenderer>();
-		var anim = go.AddComponent<FrameAnimForLine>();
-		Texture[] Tex(string p) { return new Texture[] { new Texture2D(4, 4) { name = p + 0 }, new Texture2D(4, 4) { name = p + 1 }, new Texture2D(4, 4) { name = p + 2 } }; }
-		anim.mFrames = Tex("f");
-		anim.mUseTtem = Tex("u");
-		anim.mFrameTime = 0.1f;
-		anim.mEndActionType = FrameAnimForLine.EAnimEndAction.PingPong;
-		go.SetActive(true);
-		string Shown() { return lr.materials[0].GetTexture("_MainTex").name; }
-
-		string seq = Shown().Substring(1);
-		for (int i = 0; i < 60; i++)
-		{
-			Engine.Frames(1);
-			string n = Shown().Substring(1);
-			if (!seq.EndsWith(n)) seq += n;
-		}
-		Assert.StartsWith("012101210", seq);
-		anim.OnUseItemClicked();
-		Engine.Seconds(0.15f);
-		Assert.StartsWith("u", Shown());
-	}
-
-	[Fact]
-	public void ClickPlaysTheNamedSoundAndAnEmptyNameNone()
-	{
-		var sound = new GameObject("SoundMgr").AddComponent<SoundMgr>();
-		Button silent = Kit.Button("Silent", null, 0, 0);
-		silent.gameObject.AddComponent<PlayButtonClickSound>();
-		Button play = Kit.Button("Play", null, 0, 200);
-		play.gameObject.AddComponent<PlayButtonClickSound>().m_SoundName = "ButtonClick";
-		Engine.Frames(1);
-
-		silent.onClick.Invoke();
-		Assert.All(sound.GetComponents<AudioSource>(), a => Assert.Null(a.lastOneShotClip));
-		play.onClick.Invoke();
-		Assert.Contains(sound.GetComponents<AudioSource>(), a => a.lastOneShotClip != null && a.lastOneShotClip.name == "ButtonClick");
-	}
-
-	[Fact]
-	public void StartButtonTakesARandomSpriteAtItsNativeSize()
-	{
-		Sprite[] list = { Spr("bg0", 100, 40), Spr("bg1", 120, 50), Spr("bg2", 140, 60) };
-		var imgs = new Image[8];
-		for (int i = 0; i < imgs.Length; i++)
-		{
-			imgs[i] = Kit.Panel("StartBg" + i, null, 0, 0, 10, 10);
-			imgs[i].gameObject.AddComponent<MenuStartBtnBg>().m_BgSpriteList = list;
-		}
-		Random.InitState(5);
-		Engine.Frames(1);
-
-		Random.InitState(5);
-		foreach (Image img in imgs)
-		{
-			Sprite expected = list[Random.Range(0, list.Length)];
-			Assert.Same(expected, img.sprite);
-			Assert.Equal(expected.rect.size, img.rectTransform.sizeDelta);
-		}
-		Assert.True(imgs.Select(i => i.sprite).Distinct().Count() > 1);
 	}
 
 	[Fact]

@@ -36,6 +36,10 @@ public static partial class Scenes
 		shooter.m_LightningOnEffect = Kit.Obj("LightningOnEffect", shooter.transform, new Vector3(0f, -4.8f, 0f));
 		shooter.m_ShootingLine = Kit.Obj("ShootingLine", shooter.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
 		shooter.m_ShootingLine.gameObject.SetActive(false);
+		FrameAnimForLine lineFrames = shooter.m_ShootingLine.gameObject.AddComponent<FrameAnimForLine>();
+		lineFrames.mFrames = new Texture[] { Kit.Sprite("Textures/AimLine_1").texture, Kit.Sprite("Textures/AimLine_2").texture };
+		lineFrames.mUseTtem = new Texture[] { Kit.Sprite("Textures/LaserLine_1").texture, Kit.Sprite("Textures/LaserLine_2").texture };
+		lineFrames.mEndActionType = FrameAnimForLine.EAnimEndAction.Loop;
 		shooter.m_OctopusAnimator = octopus;
 
 		// Walls at the screen edges, their colliders outside the screen; Walls moves the top one under the up panel.
@@ -87,7 +91,7 @@ public static partial class Scenes
 		UseItemTip spinTip = GameTip("SpinTip", ui, 0, -150, "使用漩涡提示", 1);
 		UseItemTip laserTip = GameTip("LaserTip", ui, 0, -150, "使用激光提示", 1);
 		GameItemBtn("SpinBtn", downPanel, -300, 40, ItemMgr.SpinItemID, 3, itemTip);
-		GameItemBtn("LaserBtn", downPanel, -300, -70, ItemMgr.LaserItemID, 4, itemTip);
+		GameItemBtn("LaserBtn", downPanel, -300, -70, ItemMgr.LaserItemID, 4, itemTip).onClick.AddListener(lineFrames.OnUseItemClicked);
 
 		// Logic: the states start active, so the machine's first frame runs each one's Start.
 		GameLogic logic = Kit.Obj("GameLogic", null, typeof(GameLogic)).GetComponent<GameLogic>();
@@ -139,6 +143,7 @@ public static partial class Scenes
 		BuildGuide(w, h);
 
 		Kit.Obj("AutoReturnStartScene", null, typeof(AutoReturnStartScene));
+		ClickSounds();
 	}
 
 	// The result screens (in the play canvas: the fish swim to the win stars), and the award/unlock panel over them.
@@ -226,7 +231,7 @@ public static partial class Scenes
 		return tip;
 	}
 
-	static void GameItemBtn(string name, Transform parent, float x, float y, ushort itemId, ushort lockId, UseItemTip tip)
+	static Button GameItemBtn(string name, Transform parent, float x, float y, ushort itemId, ushort lockId, UseItemTip tip)
 	{
 		Button b = Kit.Button(name, parent, x, y, 100, 100);
 		ItemBtn itemBtn = b.gameObject.AddComponent<ItemBtn>();
@@ -236,6 +241,7 @@ public static partial class Scenes
 		itemBtn.m_CDText = Kit.Label("CD", b.transform, 0, 0);
 		itemBtn.mCountText = Kit.Label("Count", b.transform, 35, -35);
 		b.onClick.AddListener(itemBtn.OnItemClicked);
+		return b;
 	}
 
 	static GameObject GameResultBtn(string name, Transform parent, float x, float y, UnityEngine.Events.UnityAction action)

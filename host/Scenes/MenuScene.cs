@@ -31,7 +31,9 @@ public static partial class Scenes
 		Transform startUi = Kit.Canvas("StartUI").transform;
 		menuStart.m_UIRoot = startUi.gameObject;
 		menuStart.m_SerialNumber = Kit.Label("SerialNumber", startUi, 0, -580);
-		Kit.Button("StartBtn", startUi, 0, -200, 240, 100).onClick.AddListener(menuStart.OnStartBtn);
+		Button startBtn = Kit.Button("StartBtn", startUi, 0, -200, 240, 100);
+		startBtn.onClick.AddListener(menuStart.OnStartBtn);
+		startBtn.gameObject.AddComponent<MenuStartBtnBg>().m_BgSpriteList = new Sprite[] { Kit.Sprite("Menu/StartBtnBg_1"), Kit.Sprite("Menu/StartBtnBg_2") };
 		Kit.Button("QuitBtn", startUi, -290, 580, 100, 80).onClick.AddListener(menuStart.OnQuitBtn);
 		Kit.Button("LeaderboardBtn", startUi, 290, 580, 100, 80).onClick.AddListener(menuStart.OnClickGameCenterBtn);
 
@@ -157,6 +159,7 @@ public static partial class Scenes
 		BuildGuide(w, h).m_Canvas.gameObject.SetActive(false);
 
 		Kit.Obj("AutoReturnStartScene", null, typeof(AutoReturnStartScene));
+		ClickSounds();
 	}
 
 	// World space, 100 px = 1 unit: route 1 holds levels 1..10 upward from the bottom of the screen, route 2 levels

@@ -2,6 +2,7 @@
 // scripts expect and set the serialized fields their code reads (shared/DESIGN.md, "Scenes").
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -26,6 +27,14 @@ public static partial class Scenes
 		c.orthographicSize = orthographicSize;
 		Kit.Obj("EventSystem", null, typeof(EventSystem));
 		return c;
+	}
+
+	// The menu's and game's UI buttons play the click sound.
+	static void ClickSounds()
+	{
+		foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+			foreach (Button b in root.GetComponentsInChildren<Button>(true))
+				b.gameObject.AddComponent<PlayButtonClickSound>().m_SoundName = "ButtonClick";
 	}
 
 	// The shop (menu and game): counts, discount countdown, watch-ad button and one IAPItemButton per IAP reference name.

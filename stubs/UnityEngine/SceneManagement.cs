@@ -12,6 +12,8 @@ namespace UnityEngine.SceneManagement
 		readonly int mIndex;
 		internal Scene(string name, int index) { mName = name; mIndex = index; }
 		public string name { get { return mName; } }
+		// The active scene's roots: what is not kept across loads.
+		public GameObject[] GetRootGameObjects() { return Engine.AllObjects().FindAll(g => g.transform.parent == null && !g.mKeep).ToArray(); }
 	}
 
 	public static class SceneManager
