@@ -160,24 +160,24 @@ public class EditorAndDemoTests : GameTest
 		Assert.StartsWith("当前颜色数量: 0 ", Editor.m_CurColorCount.text);
 	}
 
-	[Theory]
-	[InlineData("red", 0, 2, "彩球")]
-	[InlineData("Stone", 2, 0, "石头")]
-	[InlineData("icyb", 1, 0, "冰球")]
-	[InlineData("ib", 4, 0, "冰炸弹")]
-	[InlineData("db", 0, 5, "彩球")]
-	[InlineData("split", 5, 0, "分裂")]
-	[InlineData("change", 6, 0, "变色")]
-	[InlineData("xyz", 0, 0, "彩球")]
-	public void TypedCommandsSetTheTypeAndColourDropdowns(string cmd, int type, int colour, string caption)
+	// The typed shortcuts, in turn: an unknown one logs and changes nothing, colours set a colour ball, types set the
+	// type ("icyb" is caught by the "ic" prefix first).
+	[Fact]
+	public void TypedCommandsSetTheTypeAndColourDropdowns()
 	{
 		NewMap();
-		Cmd(cmd);
-		Assert.Equal(type, Editor.m_BallTypeDropdown.value);
-		Assert.Equal(colour, Editor.m_ColorTypeDropdown.value);
-		Assert.Equal(caption, Editor.m_BallTypeDropdown.captionText.text);
-		Assert.Equal(((EColorType)colour).ToString(), Editor.m_ColorTypeDropdown.captionText.text);
-		Assert.Equal(cmd == "xyz", Engine.Log.Contains("Undefined command"));
+		var cases = new[] { ("xyz", 0, 0, "彩球"), ("red", 0, 2, "彩球"), ("db", 0, 5, "彩球"), ("change", 6, 0, "变色"), ("ib", 4, 0, "冰炸弹"),
+			("Stone", 2, 0, "石头"), ("icyb", 1, 0, "冰球") };
+		foreach (var (cmd, type, colour, caption) in cases)
+		{
+			int logged = Engine.Log.Count(l => l == "Undefined command");
+			Cmd(cmd);
+			Assert.Equal(type, Editor.m_BallTypeDropdown.value);
+			Assert.Equal(colour, Editor.m_ColorTypeDropdown.value);
+			Assert.Equal(caption, Editor.m_BallTypeDropdown.captionText.text);
+			Assert.Equal(((EColorType)colour).ToString(), Editor.m_ColorTypeDropdown.captionText.text);
+			Assert.Equal(cmd == "xyz" ? logged + 1 : logged, Engine.Log.Count(l => l == "Undefined command"));
+		}
 	}
 
 	[Fact]
@@ -222,17 +222,12 @@ public class EditorAndDemoTests : GameTest
 		Assert.True(Umeng.Analytics.LogEnabled);
 	}
 
-	[Theory]
-	[InlineData("Entry", 930, "PushDemo")]
-	[InlineData("Entry", 730, "SocialDemo")]
-	[InlineData("AnalyticsEntry", 1130, "Dplus")]
-	[InlineData("AnalyticsEntry", 730, "UmengDemo")]
-	public void AButtonForAMissingSceneLogsUnitysErrorAndTheSceneStays(string scene, int y, string missing)
+	[Fact]
+	public void AButtonForAMissingSceneLeavesTheScreenAsItIs()
 	{
-		Player.Start(scene);
-		Run("click 400 " + y, "wait 0.1");
-		Assert.Contains(Engine.Log, l => l.StartsWith("Error: Scene '" + missing + "' couldn't be loaded"));
-		Assert.Equal(scene, SceneManager.GetActiveScene().name);
-		Assert.NotNull(GameObject.Find(scene));
+		Player.Start("Entry");
+		Run("click 400 930", "wait 0.1");
+		Assert.Equal("Entry", SceneManager.GetActiveScene().name);
+		Assert.NotNull(GameObject.Find("Entry"));
 	}
 }

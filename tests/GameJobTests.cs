@@ -135,6 +135,7 @@ public class GameJobTests : LevelTest
 		Assert.False(Shown("ShootingLine"));
 		Assert.False(Shown("QueueBall_0"));
 		Assert.Equal(first, SpriteOf("FlyBall"));
+		Assert.Single(GameObject.Find("FlyBall").GetComponentsInChildren<ParticleSystem>());
 		Assert.Equal(4, Shooter.QueueCount);
 		Run("wait 3");
 		Assert.Null(GameObject.Find("FlyBall"));
@@ -244,7 +245,7 @@ public class GameJobTests : LevelTest
 	{
 		Enter(3);
 		Run("call LaserBtn OnItemClicked");
-		Assert.Equal(StaticData.StringMgr.Get("道具未解锁"), Tip("ItemTip").text);
+		Assert.Equal(English("道具未解锁"), Tip("ItemTip").text);
 		Assert.Equal(1, Items(ItemMgr.LaserItemID));
 
 		Run("call SpinBtn OnItemClicked");
@@ -258,7 +259,7 @@ public class GameJobTests : LevelTest
 		Assert.Equal(3, Items(ItemMgr.SpinItemID));
 		Run("wait 8", "call SpinBtn OnItemClicked", "wait 10", "call SpinBtn OnItemClicked");
 		Assert.Equal(2, Items(ItemMgr.SpinItemID));
-		Assert.Equal(StaticData.StringMgr.Get("达到本关最大使用次数提示"), Tip("ItemTip").text);
+		Assert.Equal(English("达到本关最大使用次数提示"), Tip("ItemTip").text);
 		Assert.Equal("1,2|2,1", CryptoPrefs.GetString("ItemData", ""));
 	}
 

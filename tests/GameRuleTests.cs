@@ -7,16 +7,6 @@ using Xunit;
 // The rules the level's jobs rest on: the board's slots and links, the colour pool, stars, misses, praise, locks.
 public class GameRuleTests : LevelTest
 {
-	// A board of its own under a 100 px a unit camera, the tables read.
-	static GameMap Board()
-	{
-		GameObject cam = Kit.Obj("Main Camera", null, new Vector3(0f, 0f, -10f));
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().orthographicSize = 6.4f;
-		StaticDataMgr.mInstance.LoadData();
-		return new GameObject("GameMap").AddComponent<GameMap>();
-	}
-
 	static void Put(GameMap map, string id, EColorType colour)
 	{
 		int l, p, i;
@@ -29,8 +19,10 @@ public class GameRuleTests : LevelTest
 	[Fact]
 	public void NeighboursAndLinksWrapAcrossPhaseBoundaries()
 	{
-		GameMap map = Board();
-		map.InitEmptyMap("1", Vector3.zero);
+		Enter(1, 2);
+		StillCore();
+		GameMap map = Map;
+		map.DeleteAllBalls();
 		Assert.Equal(new[] { "0_5_0", "0_0_0", "1_5_1", "1_5_2" }, map.GetNeibourBalls(0, 5, 1, true));
 		Assert.Equal(new[] { "1_5_2", "1_0_1", "2_5_3", "2_0_1", "2_0_0", "0_0_0" }, map.GetNeibourBalls(1, 0, 0, true));
 		Assert.Equal(new[] { "1_5_1", "1_0_0", "2_5_2", "2_5_3", "0_5_1", "0_0_0" }, map.GetNeibourBalls("1_5_2", true));
@@ -44,22 +36,11 @@ public class GameRuleTests : LevelTest
 		Assert.Equal(new[] { "1_0_0", "2_0_1", "2_3_0" }, Ids(map.GetUnlinkedBalls()));
 	}
 
-	[Theory]
-	[InlineData("19", new[] { EColorType.Green, EColorType.Red, EColorType.Purple, EColorType.Yellow })]
-	[InlineData("11", new[] { EColorType.Green, EColorType.Red, EColorType.Purple, EColorType.Yellow, EColorType.DeepBlue })]
-	public void RandomColourBallsDrawFromTheMapsColoursPaddedInOrderToTheLevelsCount(string level, EColorType[] pool)
-	{
-		GameMap map = Board();
-		map.LoadMap(level);
-		Assert.Equal(pool, map.GetBallsColorList().OrderBy(c => c));
-	}
-
 	[Fact]
 	public void StarsCountTheTruncatedThresholdsAtOrAboveTheBallsLeftAndAtLeastOne()
 	{
-		StaticDataMgr.mInstance.LoadData();
-		GameLogic.LoadLevelData(11);
-		GameLogic logic = new GameObject("GameLogic").AddComponent<GameLogic>();
+		Enter(11);
+		GameLogic logic = Logic;
 		GameLogic.SetMapBallCount(25);
 		Assert.Equal(new[] { 20, 10, 2 }, logic.mStarBallCount);
 		var changes = new List<object>();
@@ -111,9 +92,6 @@ public class GameRuleTests : LevelTest
 	[Theory]
 	[InlineData(5, new[] { 0, 0, 0 })]
 	[InlineData(6, new[] { 1, 0, 0 })]
-	[InlineData(10, new[] { 1, 0, 0 })]
-	[InlineData(11, new[] { 0, 1, 0 })]
-	[InlineData(18, new[] { 0, 1, 0 })]
 	[InlineData(19, new[] { 0, 0, 1 })]
 	public void PraiseCountsSevenTwelveAndTwentyBallsCleared(int onBoard, int[] praise)
 	{

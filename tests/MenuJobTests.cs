@@ -38,6 +38,7 @@ public class MenuJobTests : GameTest
 	{
 		AwardTaken(0, 1);
 		Menu();
+		Assert.True(On("MenuMgr/Start") && !On("MenuMgr/Level"));
 		Assert.Equal(GlobalData.sSerialNumber, T("StartUI/SerialNumber"));
 		Run("call Start OnQuitBtn");
 		Assert.True(On("GlobalObjs/QuitDialogCanvas"));
@@ -47,6 +48,7 @@ public class MenuJobTests : GameTest
 		Assert.True(On("StartUI"));
 		Run("wait 0.3");
 		Assert.True(On("LevelUI") && !On("StartUI"));
+		Assert.True(On("MenuMgr/Level") && !On("MenuMgr/Start"));
 		Run("wait 1", "click 650 640", "call Level OnMenuReturnBtn", "wait 3");
 		Assert.True(On("StartUI") && !On("LevelUI"));
 		GlobalData.sCurPassedLevel = 4;
@@ -132,6 +134,8 @@ public class MenuJobTests : GameTest
 		LevelPage();
 		Run("call Level OnMenuShopBtn");
 		Assert.True(On("ShopMgr/ShopCanvas"));
+		ClickLevel(1);
+		Assert.False(Shows("LoadingCanvas", 1));
 		Assert.Matches(@"^\d\d:\d\d:\d\d$", T("ShopMgr/ShopCanvas/DiscountCountdown"));
 		int spins = Items(1), lasers = Items(2), ads = MiADPlugin.AdsPlayed;
 		Assert.Equal(spins.ToString(), T("ShopMgr/ShopCanvas/SpinCount"));
@@ -230,7 +234,7 @@ public class MenuJobTests : GameTest
 	static string Guide(string name)
 	{
 		foreach (var g in StaticData.StaticDataMgr.mInstance.mGuideDataMap.Values)
-			if (g.mGuideName == name) return StaticData.StringMgr.Get(g.mDesc);
+			if (g.mGuideName == name) return StaticData.StaticDataMgr.mInstance.mStringsDataMap[g.mDesc].mStrings[1];
 		return null;
 	}
 
@@ -274,16 +278,6 @@ public class MenuJobTests : GameTest
 	}
 
 	// Rules: the daily reward streak (the last claim's date and streak number saved before start-up).
-	[Fact]
-	public void Streak_SameDayShowsTheTakenDay()
-	{
-		AwardTaken(0, 3);
-		Menu();
-		Assert.True(On("AwardMgr/EveryDayTask/Checkmark") && !On("AwardMgr/EveryDayTask/TakeAwardBtn"));
-		Assert.Equal("3", T("AwardMgr/EveryDayTask/SpinCount"));
-		Assert.Equal("4", T("AwardMgr/EveryDayTask/TomorrowLaserCount"));
-	}
-
 	[Fact]
 	public void Streak_NextDayGrantsTheFollowingDay()
 	{

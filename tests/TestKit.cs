@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -78,6 +79,9 @@ public abstract class GameTest : IDisposable
 		PlayerPrefs.SetInt("LastAward_Year", d.Year); PlayerPrefs.SetInt("LastAward_Month", d.Month); PlayerPrefs.SetInt("LastAward_Day", d.Day);
 		PlayerPrefs.SetInt("LastAwardDayNumber", number);
 	}
+
+	// The Strings table's English text: the stand-in's system language is English.
+	protected static string English(string refName) { return StaticData.StaticDataMgr.mInstance.mStringsDataMap.Values.First(d => d.mRefName == refName).mStrings[1]; }
 
 	// A tap at a screen point (an overlay canvas's world position is one).
 	protected static void Tap(Vector3 p) { Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y)); }
