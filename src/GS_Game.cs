@@ -291,7 +291,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		go.transform.localScale = mInstance.mMap.GetCenter().transform.localScale;
 		if (colortype == EColorType.Rand)
 		{
-			// Invalid means pick a random colour from Red up to, but not including, Max.
+			// Rand means pick a random colour from Red up to, but not including, Max.
 			colortype = (EColorType)UnityEngine.Random.Range((int)EColorType.Red, (int)EColorType.Max);
 		}
 		Ball ball = go.GetComponent<Ball>();

@@ -42,7 +42,7 @@ public class GameMap : MonoBehaviour {
 	List<EColorType> mRandColorList = new List<EColorType>();
 	// Use this for initialization
 	void Awake () {
-		// Editor scenes keep Empty colours as placed and read map files straight from the Assets
+		// Editor scenes keep Rand colours as placed and read map files straight from the Assets
 		// folder.
 		if (SceneManager.GetActiveScene().name.Contains("Editor") == true)
 		{
@@ -219,7 +219,7 @@ public class GameMap : MonoBehaviour {
 			t_Data.mIndex = (int)ballData["Index"];
 			resultList.Add(t_Data);
 			
-			// Empty is a placeholder for a random colour, so it never enters the colour pool.
+			// Rand is a placeholder for a random colour, so it never enters the colour pool.
 			if(t_Data.mColorType != EColorType.Rand)
 			{
 				if(mRandColorList.Contains(t_Data.mColorType) == false)
@@ -266,7 +266,7 @@ public class GameMap : MonoBehaviour {
 			}
 		}
 		
-		// Balls are created only after the colour pool is final, because Empty colours draw from
+		// Balls are created only after the colour pool is final, because Rand colours draw from
 		// it.
 		foreach(BallSignificantData data2 in resultList)
 		{
@@ -423,7 +423,7 @@ public class GameMap : MonoBehaviour {
 	
 
 	/// <summary>
-	/// Returns null for an occupied slot. In play mode an Empty colour is replaced from
+	/// Returns null for an occupied slot. In play mode a Rand colour is replaced from
 	/// mRandColorList, which must then hold at least one colour.
 	/// </summary>
 	public Ball CreateANewBall(EBallType ballType, EColorType colorType, int layer, int phase, int index)

@@ -68,7 +68,7 @@ public class UnlockMgr : MonoBehaviour
 	}
 
     /// <summary>
-    /// Returns the locked ELT_Level lock with the smallest mLockParam1 in (startLevel_Exclude,
+    /// Returns the locked Level lock with the smallest mLockParam1 in (startLevel_Exclude,
     /// endLevel_Include], or null. With start 5 and locked entries at 6 and 8, it returns 6.
     /// </summary>
     public static LockData GetNextLevelLockData(ushort startLevel_Exclude, ushort endLevel_Include = 10000)
