@@ -8,7 +8,6 @@ namespace com.dorriza.plugin.mi
 	{
 		// Set only by tests: Pay then answers paid.
 		public static bool PayAnswersPaid = false;
-		public static int QuitDialogCount = 0;
 
 		public static void Login() { Debug.Log("MiPlugin.Login"); }
 
@@ -19,10 +18,6 @@ namespace com.dorriza.plugin.mi
 			UnityPlayer.UnitySendMessage(callBackObj, callBackMsg, (PayAnswersPaid ? "succ|" : "fail|") + payType.Substring(payType.IndexOf('|') + 1));
 		}
 
-		public static void ShowQuitDialog()
-		{
-			QuitDialogCount++;
-			Debug.Log("MiPlugin.ShowQuitDialog");
-		}
+		public static void ShowQuitDialog() { Debug.Log("MiPlugin.ShowQuitDialog"); }
 	}
 }

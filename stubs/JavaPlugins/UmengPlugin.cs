@@ -1,18 +1,11 @@
-// Plain stand-in for the Java analytics plugin com.garravan.umengplugin.UmengPlugin: records and logs each call, sends nothing.
-using System.Collections.Generic;
+// Plain stand-in for the Java analytics plugin com.garravan.umengplugin.UmengPlugin: logs each call, sends nothing.
 using UnityEngine;
 
 namespace com.garravan.umengplugin
 {
 	public static class UmengPlugin
 	{
-		public static List<string> Calls = new List<string>();
-
-		static void Record(string call)
-		{
-			Calls.Add(call);
-			Debug.Log("UmengPlugin." + call);
-		}
+		static void Record(string call) { Debug.Log("UmengPlugin." + call); }
 
 		public static void SetPlayerLevel(int level) { Record("SetPlayerLevel(" + level + ")"); }
 		public static void StartLevel(string level) { Record("StartLevel(" + level + ")"); }

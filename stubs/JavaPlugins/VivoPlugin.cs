@@ -8,7 +8,6 @@ namespace com.dorriza.plugin.vivo
 	{
 		// Set only by tests: Pay then answers paid.
 		public static bool PayAnswersPaid = false;
-		public static int QuitDialogCount = 0;
 
 		// payType is the item ref name; the answer "succ|<ref>" or "fail|<ref>" goes to callBackObj.callBackMsg.
 		public static void Pay(string payType, int price, string productName, string productDesc, string callBackObj, string callBackMsg)
@@ -17,10 +16,6 @@ namespace com.dorriza.plugin.vivo
 			UnityPlayer.UnitySendMessage(callBackObj, callBackMsg, (PayAnswersPaid ? "succ|" : "fail|") + payType);
 		}
 
-		public static void ShowQuitDialog()
-		{
-			QuitDialogCount++;
-			Debug.Log("VivoPlugin.ShowQuitDialog");
-		}
+		public static void ShowQuitDialog() { Debug.Log("VivoPlugin.ShowQuitDialog"); }
 	}
 }

@@ -6,10 +6,7 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length;
-		public WrapMode wrapMode;
 	}
-
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public class AnimationState
 	{
@@ -18,15 +15,12 @@ namespace UnityEngine
 		public float speed = 1f;
 		public float time;
 		public bool enabled;
-		public WrapMode wrapMode;
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public float normalizedTime { get { return length > 0 ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public WrapMode wrapMode;
 		public string lastPlayed;
 		List<AnimationState> mStates = new List<AnimationState>();
 

@@ -5,10 +5,8 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float depth;
 
 		public static Camera main
 		{

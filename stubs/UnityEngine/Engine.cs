@@ -90,7 +90,7 @@ namespace UnityEngine
 			Scene old = sActiveScene;
 			foreach (GameObject go in sObjects.ToArray())
 				if (go.transform.parent == null && !go.mKeep && !go.mDestroyed) DestroyNow(go);
-			sActiveScene = new Scene(name, new List<string>(sScenes.Keys).IndexOf(name));
+			sActiveScene = new Scene(name);
 			using (DeferActivation()) sScenes[name]();
 			if (op != null) { op.progress = 1f; op.isDone = true; }
 			SceneManager.RaiseSceneChanged(old, sActiveScene);

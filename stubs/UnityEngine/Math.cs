@@ -286,7 +286,6 @@ namespace UnityEngine
 		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public static readonly float Epsilon = float.Epsilon;
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
@@ -305,34 +304,25 @@ namespace UnityEngine
 		public static float MoveTowards(float c, float t, float maxDelta) { return Math.Abs(t - c) <= maxDelta ? t : c + Math.Sign(t - c) * maxDelta; }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Tan(float f) { return (float)Math.Tan(f); }
 		public static float Asin(float f) { return (float)Math.Asin(f); }
 		public static float Acos(float f) { return (float)Math.Acos(f); }
-		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Exp(float p) { return (float)Math.Exp(p); }
-		public static float Log(float f) { return (float)Math.Log(f); }
-		public static float Log10(float f) { return (float)Math.Log10(f); }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static float Sign(float f) { return f >= 0 ? 1f : -1f; }
 		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
-		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
 	}
 
 	public static class Random
 	{
 		static System.Random mRng = new System.Random();
-		static int mSeed;
-		public static void InitState(int seed) { mSeed = seed; mRng = new System.Random(seed); }
-		public static int seed { get { return mSeed; } set { InitState(value); } }
+		public static void InitState(int seed) { mRng = new System.Random(seed); }
 		public static int Range(int min, int max) { return max <= min ? min : mRng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)mRng.NextDouble() * (max - min); }
 		public static float value { get { return (float)mRng.NextDouble(); } }
-		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 }

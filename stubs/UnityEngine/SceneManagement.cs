@@ -9,8 +9,7 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		readonly string mName;
-		readonly int mIndex;
-		internal Scene(string name, int index) { mName = name; mIndex = index; }
+		internal Scene(string name) { mName = name; }
 		public string name { get { return mName; } }
 		// The active scene's roots: what is not kept across loads.
 		public GameObject[] GetRootGameObjects() { return Engine.AllObjects().FindAll(g => g.transform.parent == null && !g.mKeep).ToArray(); }
