@@ -9,9 +9,9 @@ using Xunit;
 // Playing a level: what the player's input does to the Game scene, shared by the job and rule tests.
 public abstract class LevelTest : GameTest
 {
-	// Enters level n from the menu as the player does (the levels before it passed, and past level 10 the 21 stars
-	// that open route 2), closing the guides shown at its start.
-	protected void Enter(int level, int guides = 0)
+	// Clicks level n on the level page as the player does (the levels before it passed, and past level 10 the 21
+	// stars that open route 2).
+	protected void Open(int level)
 	{
 		AwardTaken();
 		PlayerPrefs.SetInt("CurPassedLevel", level - 1);
@@ -20,6 +20,12 @@ public abstract class LevelTest : GameTest
 		Run("wait 8");
 		OpenLevelPage();
 		ClickLevel(level);
+	}
+
+	// Enters level n, closing the guides shown at its start.
+	protected void Enter(int level, int guides = 0)
+	{
+		Open(level);
 		Run("wait 4.5");
 		for (int i = 0; i < guides; i++) Run("wait 1", "click 360 640");
 		Run("wait 0.5");
@@ -87,14 +93,9 @@ public class GameJobTests : LevelTest
 	[Fact]
 	public void J12_ReadyShowsTheLevelThenGameLoadsTheMapAndSpinsTheCore()
 	{
-		AwardTaken();
-		PlayerPrefs.SetInt("CurPassedLevel", 2);
 		PlayerPrefs.SetInt("StarCnt_1", 3);
 		PlayerPrefs.SetInt("StarCnt_2", 2);
-		Player.Start();
-		Run("wait 8");
-		OpenLevelPage();
-		ClickLevel(3);
+		Open(3);
 		Until(() => Shown("GameLogic/Ready"), 3);
 		Run("wait 0.1");
 		Assert.True(Shown("SceneBg/Bg_1(Clone)/Fish_1"));
@@ -115,14 +116,8 @@ public class GameJobTests : LevelTest
 	[Fact]
 	public void J13_PressAimsAndRotatesTheCannonReleaseFiresTheNextColourAndTheLaserBounces()
 	{
-		AwardTaken();
-		PlayerPrefs.SetInt("CurPassedLevel", 2);
 		PlayerPrefs.SetInt("StarCnt_1", 3);
-		Player.Start();
-		Run("wait 8");
-		OpenLevelPage();
-		ClickLevel(3);
-		Run("wait 5");
+		Enter(3);
 		string first = SpriteOf("QueueBall_0"), second = SpriteOf("QueueBall_1");
 		Run("press 360 300", "move 100 500");
 		LineRenderer line = GameObject.Find("ShootingLine").GetComponent<LineRenderer>();

@@ -110,15 +110,8 @@ public class GameRuleTests : LevelTest
 	[InlineData(21, 21, "Game")]
 	public void ContinueOpensTheNextLevelOnlyBelowTheFirstLockedLevel(int stars, int firstLocked, string scene)
 	{
-		AwardTaken();
-		PlayerPrefs.SetInt("CurPassedLevel", 9);
-		Player.Start();
-		Run("wait 8");
-		for (int level = 1; level <= stars / 3; level++) GlobalData.SetLevelStars(level, 3);
-		UnlockMgr.UpdateLockStates();
-		OpenLevelPage();
-		ClickLevel(10);
-		Run("wait 5");
+		for (int level = 1; level <= stars / 3; level++) PlayerPrefs.SetInt("StarCnt_" + level, 3);
+		Enter(10);
 		Logic.mGameResult = EGameResult.Win;
 		Logic.ChangeState("Result", "");
 		Assert.Equal(firstLocked, UnlockMgr.GetNextLevelLockData(10).mLockParam1);
