@@ -39,7 +39,7 @@ namespace UnityEngine
 		// Destroys everything, kept objects too, and clears time, input, prefs cache and resources cache (tests).
 		public static void Reset()
 		{
-			foreach (GameObject go in sObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+			DestroyRoots(false);
 			sObjects.Clear(); sDestroys.Clear(); sPendingStart.Clear(); sPendingAwake.Clear();
 			sPendingScene = null; sPendingOp = null; sActiveScene = default(Scene);
 			QuitRequested = sQuit = false; MobilePlatform = false; OpenedUrls.Clear(); Log.Clear();
@@ -77,8 +77,14 @@ namespace UnityEngine
 			if (sQuit) return;
 			sQuit = QuitRequested = true;
 			foreach (GameObject go in AllObjects()) go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
-			foreach (GameObject go in sObjects.ToArray()) if (go.transform.parent == null && !go.mDestroyed) DestroyNow(go);
+			DestroyRoots(false);
 			PlayerPrefs.Save();
+		}
+
+		static void DestroyRoots(bool spareKept)
+		{
+			foreach (GameObject go in sObjects.ToArray())
+				if (go.transform.parent == null && !go.mDestroyed && !(spareKept && go.mKeep)) DestroyNow(go);
 		}
 
 		static void LoadPendingScene()
@@ -88,8 +94,7 @@ namespace UnityEngine
 			AsyncOperation op = sPendingOp;
 			sPendingScene = null; sPendingOp = null;
 			Scene old = sActiveScene;
-			foreach (GameObject go in sObjects.ToArray())
-				if (go.transform.parent == null && !go.mKeep && !go.mDestroyed) DestroyNow(go);
+			DestroyRoots(true);
 			sActiveScene = new Scene(name);
 			using (DeferActivation()) sScenes[name]();
 			if (op != null) { op.progress = 1f; op.isDone = true; }

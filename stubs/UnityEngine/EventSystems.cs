@@ -51,6 +51,7 @@ namespace UnityEngine.EventSystems
 		{
 			raycastResults.Clear();
 			var corners = new Vector3[4];
+			var hits = new List<KeyValuePair<string, RaycastResult>>();
 			foreach (UI.Graphic g in FindObjectsOfType<UI.Graphic>())
 			{
 				var rt = g.transform as RectTransform;
@@ -65,17 +66,16 @@ namespace UnityEngine.EventSystems
 				}
 				Vector2 p = eventData.position;
 				if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y)
-					raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
+					hits.Add(new KeyValuePair<string, RaycastResult>(DrawOrder(g.transform, canvas), new RaycastResult { gameObject = g.gameObject }));
 			}
-			raycastResults.Sort((a, b) => DrawOrder(b.gameObject).CompareTo(DrawOrder(a.gameObject)));
+			hits.Sort((a, b) => string.CompareOrdinal(b.Key, a.Key));
+			foreach (var hit in hits) raycastResults.Add(hit.Value);
 		}
 
 		// Overlay canvases are drawn over camera ones, then by sorting order, then in hierarchy order.
-		static string DrawOrder(GameObject go)
+		static string DrawOrder(Transform t, Canvas canvas)
 		{
-			Canvas canvas = go.GetComponentInParent<Canvas>();
 			string path = "";
-			Transform t = go.transform;
 			for (; t.parent != null; t = t.parent) path = t.GetSiblingIndex().ToString("D4") + "/" + path;
 			path = Engine.AllObjects().IndexOf(t.gameObject).ToString("D6") + "/" + path;
 			return (canvas.renderMode == RenderMode.ScreenSpaceOverlay ? "1" : "0") + (canvas.sortingOrder + 50000).ToString("D6") + path;
