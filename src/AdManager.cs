@@ -57,8 +57,8 @@ public class AdManager : MonoBehaviour {
         }
         
 		
-		// Only the Mi channel assigns a provider; any other channel leaves it null and this call
-		// throws.
+		// Only the Mi channel assigns a provider; any other channel runs without ads.
+		if(mCurBannerAdMgr == null) return;
 		mCurBannerAdMgr.InitAd();
 		// One provider serves banner, rewarded and interstitial ads.
 		mCurAwardedAdMgr = mCurBannerAdMgr;
@@ -93,8 +93,8 @@ public class AdManager : MonoBehaviour {
 	/// <returns>The show awarded ad left count.</returns>
 	public static int GetShowAwardedAdLeftCount() {
 		if(mInstance == null) return 0;
-		// Ignores the date, so a count from an earlier day still reduces what is shown until the
-		// next rewarded ad.
+		// A count from an earlier day no longer applies.
+		if(mInstance.mLastShowAwardedAdDate.Date != System.DateTime.Now.Date) return MaxAwardedAdShowCountADay;
 		return Mathf.Max(0, MaxAwardedAdShowCountADay - mInstance.mAwardedAdShowCountToday);
 	}
 
@@ -120,12 +120,6 @@ public class AdManager : MonoBehaviour {
 		if(mInstance == null) return;
 		if(mInstance.mCurAwardedAdMgr == null) return;
 		mInstance.mCurAwardedAdMgr.ShowAwardedAd(() => {
-			// The reward runs before the count is saved, so a failing reward action skips the
-			// count update.
-			if(finishAction != null) {
-				finishAction();
-			}
-
 			// Callers passing false, like the free gift, do not use up the daily cap.
 			if(updateShowAdCount) {
 				System.DateTime now = System.DateTime.Now;
@@ -142,6 +136,11 @@ public class AdManager : MonoBehaviour {
 				CryptoPrefs.SetInt("AwardedAdShowCountToday", mInstance.mAwardedAdShowCountToday);
 				CryptoPrefs.SetLong("LastShowAwardedAdDate", mInstance.mLastShowAwardedAdDate.ToBinary());
 				CryptoPrefs.Save();
+			}
+
+			// The count is saved before the reward runs, so the reward sees today's count.
+			if(finishAction != null) {
+				finishAction();
 			}
 		}, cancelAction);
 	}

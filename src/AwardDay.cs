@@ -221,7 +221,8 @@ public class AwardMgr : MonoBehaviour
         CryptoPrefs.SetInt("LastAward_Year", today.Year);
         CryptoPrefs.SetInt("LastAward_Month", today.Month);
         CryptoPrefs.SetInt("LastAward_Day", today.Day);
-        CryptoPrefs.SetInt("LastAwardDayNumber", mLastAwardDayNumber);
+        // After day seven the streak starts again, even if the app quits before the second close.
+        CryptoPrefs.SetInt("LastAwardDayNumber", mSeventhday ? 0 : mLastAwardDayNumber);
 
         m_TakeAwardBtn.SetActive(false);
     }

@@ -36,6 +36,9 @@ public class FreeGiftBag : MonoBehaviour {
 			CryptoPrefs.SetInt ("GetfreeProps_Day", endtime.Day);
 			CryptoPrefs.Save();
 		}
+		if (mClicks >= 5) {
+			m_FreegiftbagBtn.SetActive(false);
+		}
 	}
 
 	void Update () {

@@ -44,6 +44,7 @@ public class GlobalData : MonoBehaviour {
 	}
 
 	private void OnDestroy() {
+		SceneManager.activeSceneChanged -= OnSceneChanged;
 		// Avoids writing defaults over saved data if the object is destroyed before Load ran.
 		if(sIsLoaded) {
 			Save();

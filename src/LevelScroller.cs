@@ -109,7 +109,7 @@ public class LevelScroller : MonoBehaviour
             if (mIsMouseDown) {
                 // Uses the same 10-pixel threshold as OnMouseMove; past it, the release clears the
                 // click-ignore flag.
-                if (Input.GetTouch(0).phase == TouchPhase.Ended) {
+                if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled) {
                     mIsMouseDown = false;
                     if (Mathf.Abs(Input.GetTouch(0).position.y - mMouseDownPos.y) > 10) {
                         Menu_Level.CancelIgnoreNextIconClick();

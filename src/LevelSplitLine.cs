@@ -36,14 +36,14 @@ public class LevelSplitLine : MonoBehaviour
         LockData nextLockData = UnlockMgr.GetNextLevelLockData(curLevel, SplitLineType.LEVEL_COMPLETE);
         if (nextLockData != null) {
             // A lock beyond the next ten levels hides the count and tips. No lock at all hides the
-            // whole line. The count can be negative once stars exceed the need.
+            // whole line. The count stops at zero once stars meet the need.
             if (nextLockData.mLockParam1 > curLevel + 10) {
                 m_StarCountText.gameObject.SetActive(false);
                 m_Tip_En.SetActive(false);
                 m_Tip_Cn.SetActive(false);
             } else {
                 m_StarCountText.gameObject.SetActive(true);
-                int li = nextLockData.mNeedStarCount - GlobalData.StarCount;
+                int li = Mathf.Max(0, nextLockData.mNeedStarCount - GlobalData.StarCount);
                 m_StarCountText.text = li.ToString();
             }
         } else {

@@ -34,15 +34,15 @@ public class RunningCountDownClock : MonoBehaviour
 			return;
 		}
 		float leftTime = mTime - UnityEngine.Time.deltaTime;
-		// Restarting from inside the finish action is undone by the two lines after it.
+		// The clock stops before the finish action runs, so the action may restart it.
 		if(leftTime <= 0f){
+			mStopped = true;
+			mTime = 0f;
+			UpdateTimeText();
 			// Finish
 			if(mFinishAction!=null){
 				mFinishAction();
 			}
-			mStopped = true;
-			mTime = 0f;
-			UpdateTimeText();
 		}else{
 			int leftSec = (int)leftTime;
 			int curSec = (int)mTime;

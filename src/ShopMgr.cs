@@ -141,6 +141,8 @@ public class ShopMgr : MonoBehaviour
         Time.timeScale = 1.0f;
         ItemMgr.mInstance.AddItem(1, 1);
         ItemMgr.mInstance.AddItem(2, 1);
+        UpdateShowAdBtn();
+        UpdateItemCount();
     }
     void UpdateItemCount()
     {

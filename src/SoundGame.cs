@@ -72,12 +72,14 @@ public class SoundGame : MonoBehaviour
         DateTime dt = DateTime.FromBinary(lv);
         TimeSpan diff = DateTime.Now - dt;
         double n = diff.TotalSeconds / (12 * 60);
-        mCurRotationCount = mCurRotationCount + ((int)n);
+        mCurRotationCount = mCurRotationCount + Mathf.Max(0, (int)n);
         mCurRotationCount = Mathf.Min(mCurRotationCount, mRotationMaxCount[mCurAwardCount]);
     }
 
     void OnDisable()
     {
+        // Disabling stops the award animation.
+        mAnimating = false;
         // Times are stored with ToBinary; a stored 0 means none was saved.
         CryptoPrefs.SetLong("SG:QuitTime", DateTime.Now.ToBinary());
         SaveData();
@@ -220,6 +222,18 @@ public class SoundGame : MonoBehaviour
         ushort itemID = m_ProductionItemIDs[mCurItemIdx];
 
         ItemMgr.mInstance.AddItem(itemID, 1);
+        // Counted with the item, so a stop during the animation cannot grant it again. Subtracts the
+        // threshold just reached, before mCurAwardCount moves on to the next one.
+        mCurRotationCount = mCurRotationCount - mRotationMaxCount[mCurAwardCount];
+
+        ++mCurItemIdx;
+
+        if (mCurItemIdx >= m_ProductionItemIDs.Length) {
+            mCurItemIdx = 0;
+        }
+
+        mCurAwardCount += 1;
+        mLastAwardTime = DateTime.Now;
         int itemCount = ItemMgr.mInstance.GetItemCnt(itemID);
         m_ItemCount.text = itemCount.ToString();
 
@@ -229,18 +243,7 @@ public class SoundGame : MonoBehaviour
 
         yield return new WaitForSeconds(1.0f);
 
-        // Subtracts the threshold just reached, before mCurAwardCount moves on to the next one.
-        mCurRotationCount = mCurRotationCount - mRotationMaxCount[mCurAwardCount];
-
-        ++mCurItemIdx;
-
-        if (mCurItemIdx >= m_ProductionItemIDs.Length) {
-            mCurItemIdx = 0;
-        }
-
         mAnimating = false;
-        mCurAwardCount += 1;
-        mLastAwardTime = DateTime.Now;
         CheckGameOnOff();
         UpdateProgressDisplay();
 

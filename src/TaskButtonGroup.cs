@@ -66,6 +66,7 @@ public class TaskButtonGroup : MonoBehaviour
 
     public void OnTaskButtonClicked()
     {
+        DeleteTaskMenu();
         UpdateTaskMenuTrans();
         m_Closebtn.SetActive(true);
         m_MenuUpAnimation.Play("TaskMenuDown");

@@ -192,7 +192,7 @@ public class TaskInfoPanel : MonoBehaviour
         long lefetSeconds = (long)task.mLeftTime;
         // Over one day shows whole days rounded up, e.g. 90000 seconds shows 2.
         if (lefetSeconds > 24 * 60 * 60) { 
-            long days = lefetSeconds / (24 * 60 *60) + 1;
+            long days = (lefetSeconds + 24 * 60 * 60 - 1) / (24 * 60 *60);
             m_LeftTimeText.text = days.ToString() + (StringMgr.IsChinese? "天":"Day(s)");
         }
         else {

@@ -34,6 +34,18 @@ public class ChannelPluginTests : GameTest
 		Assert.Equal(spins + 1, Spins);
 	}
 
+	// A build for a channel with no ad provider starts to the menu without one.
+	[Fact]
+	public void AChannelWithoutAdsStartsToTheMenu()
+	{
+		VersionInfo.mCurChannel = GlobalDefine.EChannel.Vivo;
+		AwardTaken();
+		Player.Start();
+		Run("wait 5");
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception: "));
+		Assert.NotNull(GameObject.Find("StartUI"));
+	}
+
 	// Only billing's answer grants a pack, and no command of the player delivers that answer.
 	[Fact]
 	public void NoCommandGrantsWhatBillingDidNotPayFor()

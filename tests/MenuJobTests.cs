@@ -168,7 +168,8 @@ public class MenuJobTests : GameTest
 		TaskMgr.OnEvent("LevelFinish", "1");
 		Run("wait 0.1");
 		Assert.True(On("TaskCanvas/TaskButtonGroup/TaskButtonRoot"));
-		Run("call TaskButtonGroup OnTaskButtonClicked");
+		Run("call TaskButtonGroup OnTaskButtonClicked", "call TaskButtonGroup OnCloseBtn", "call TaskButtonGroup OnTaskButtonClicked", "wait 0.1");
+		Assert.Equal(TaskMgr.CurAvailableTaskList.Count, GameObject.Find("TaskCanvas/TaskButtonGroup/TaskMenuPanel/ItemRoot").transform.childCount);
 		Assert.Contains("1/5", Player.Dump("TaskMenuPrefab0"));
 		Assert.True(On("TaskMenuPrefab0", "OkBtn") && On("TaskMenuPrefab1", "NextBtn"));
 		Run("call TaskMenuPrefab0 OnOkBtn");
@@ -319,6 +320,14 @@ public class MenuJobTests : GameTest
 		Run("wait 5");
 		Assert.Equal("7", T("AwardMgr/EveryDayTask/LaserCount"));
 		Assert.Equal("1", T("AwardMgr/EveryDayTask/TomorrowLaserCount"));
+		// Day seven taken, and the app quits before the second item's dialog closes: the next day is day one.
+		AwardTaken(1, 6);
+		Restart();
+		Run("wait 5", "call AwardMgr OnTakeAwardBtn");
+		AwardTaken(1, Pref("LastAwardDayNumber"));
+		Restart();
+		Run("wait 5");
+		Assert.Equal("1", T("AwardMgr/EveryDayTask/SpinCount"));
 	}
 
 	// Rules: free-gift closes, five a day.

@@ -59,8 +59,8 @@ namespace StaticData
         private System.IO.Stream OpenBinDataFile(string filename)
         {
             // Resources.Load takes paths without an extension, so the last 6 characters, ".bytes",
-            // are cut: "Guide.bytes" becomes "Guide".
-            TextAsset binAsset = Resources.Load(FolderCfg.BinFolder() + filename.Substring(0, filename.Length - 6)) as TextAsset;
+            // are cut: "Guide.bytes" becomes "Guide". It also takes '/' as its only separator.
+            TextAsset binAsset = Resources.Load((FolderCfg.BinFolder() + filename.Substring(0, filename.Length - 6)).Replace('\\', '/')) as TextAsset;
             return StaticDataTool.FileDes.DecryptDataToStream(binAsset.bytes);
         }
 
