@@ -231,7 +231,7 @@ public class Ball : MonoBehaviour
                 }
                 else
                 {
-                    color.a = Mathf.Min(9f, color.a + 2.0f * Time.deltaTime);
+                    color.a = Mathf.Min(1.0f, color.a + 2.0f * Time.deltaTime);
                 }
 
                 m_MaskLayer.color = color;
@@ -304,6 +304,15 @@ public class Ball : MonoBehaviour
         GL.End();
 
         GL.PopMatrix();
+    }
+
+    void OnDestroy()
+    {
+        // The box material is kept out of the scene, so nothing else frees it.
+        if (mDrawBoxMat)
+        {
+            Destroy(mDrawBoxMat);
+        }
     }
     #endregion
 
@@ -498,7 +507,7 @@ public class Ball : MonoBehaviour
         for (int i = 0; i < m_MaskLayerFramAnim.mFrames.Length; ++i)
         {
             // The key includes the color, so each color has its own four cached frames.
-            string frameName = "Changing_" + mColorType.ToString() + "_" + i ;
+            string frameName = "Split_" + mColorType.ToString() + "_" + i ;
 
             if (!sSplitFramesDic.ContainsKey(frameName))
             {
@@ -541,7 +550,7 @@ public class Ball : MonoBehaviour
 
         for (int i = 0; i < m_MaskLayerFramAnim.mFrames.Length; ++i)
         {
-            string frameName = "Split_" + mColorType.ToString() + "_" + i;
+            string frameName = "Changing_" + mColorType.ToString() + "_" + i;
 
             if (!sSplitFramesDic.ContainsKey(frameName))
             {

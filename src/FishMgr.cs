@@ -58,6 +58,14 @@ public class FishMgr : MonoBehaviour {
     /// moves or rotates; every Find must succeed or Init throws.
     /// </summary>
     private void Init() {
+        // Slots detached by an earlier load are not used again.
+        foreach(Transform[] slots in new Transform[][] { m_CenterFishTrans_1, m_CenterFishTrans_2, m_CenterFishTrans_3 }) {
+            foreach(Transform slot in slots) {
+                if(slot != null) {
+                    Destroy(slot.gameObject);
+                }
+            }
+        }
         // 先获取坐标
         Transform tempTrans;
         tempTrans = mMapCenter.transform.Find("FishPos_1");

@@ -60,6 +60,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 					{
 					   Shooter.PushQueue(0);		
 					}
+					OnNewTurn();
 				}
 			}
 		}
@@ -398,7 +399,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		List<Ball> icyBalls = new List<Ball> ();
 		// Must run after the new ball is placed, because the search starts from that ball's ID; if
 		// no ball was created the search returns empty and the shot counts as a miss.
-		CalculateComboBalls (ballID, comboBalls, icyBalls);
+		CalculateComboBalls (ball != null ? ballID : string.Empty, comboBalls, icyBalls);
 		// The new ball is itself added by the recursion through its neighbours, so a count of 3
 		// includes it.
 		if (comboBalls.Count >= 3) // ComboMin=3

@@ -306,7 +306,7 @@ public class GS_Result : LogicStateBase
                 }
                 else
                 {
-                    m_Lose_AdSpinUI.SetActive(false);
+                    m_Lose_AdSpinUI.SetActive(true);
                 }
             }
         }

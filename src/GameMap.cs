@@ -20,8 +20,7 @@ public class GameMap : MonoBehaviour {
 	
 	string mMapName = string.Empty;
 	/// <summary>
-	/// Starts huge and is only ever lowered by Mathf.Min in InitEmptyMap; it is the threshold for
-	/// collision alerts and spin losses.
+	/// Set for each map in InitEmptyMap; it is the threshold for collision alerts and spin losses.
 	/// </summary>
 	float mMinCenterWallDistance = 10000;
 	bool mIsInEditorMode = false;
@@ -129,9 +128,9 @@ public class GameMap : MonoBehaviour {
 		Vector3 rightWallPos = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, centerScreenPos.y, centerPos.z));
 		rightWallPos.z = centerPos.z;
 		
-		// The smallest of the top, left and right distances is kept; a ball reaching this radius
-		// would touch a wall.
-		mMinCenterWallDistance = Mathf.Min(mMinCenterWallDistance, (wallPos - centerPos).magnitude);
+		// The smallest of this map's top, left and right distances is kept; a ball reaching this
+		// radius would touch a wall.
+		mMinCenterWallDistance = (wallPos - centerPos).magnitude;
 		mMinCenterWallDistance = Mathf.Min(mMinCenterWallDistance, (leftWallPos - centerPos).magnitude);
 		mMinCenterWallDistance = Mathf.Min(mMinCenterWallDistance, (rightWallPos - centerPos).magnitude);
 	}
@@ -293,10 +292,10 @@ public class GameMap : MonoBehaviour {
 		centerData["Position"] = centerPos;
 		centerPos.SetJsonType(JsonType.Array);
 		
-		// Saves this object's position, which Start sets to zero.
-		centerPos.Add((double)(transform.position.x));
-		centerPos.Add((double)(transform.position.y));
-		centerPos.Add((double)(transform.position.z));
+		// Saves the ball centre's position, which LoadMap reads back.
+		centerPos.Add((double)(mCenter.transform.position.x));
+		centerPos.Add((double)(mCenter.transform.position.y));
+		centerPos.Add((double)(mCenter.transform.position.z));
 		
 		//build balllist data
 		JsonData ballListData = new JsonData();
@@ -508,7 +507,7 @@ public class GameMap : MonoBehaviour {
 		position = (centerRotation2Global*center2Position + mCenter.transform.position); 
 			
 		float distance = (position - mCenter.transform.position).magnitude;
-		float t_MaxR  = GameMap.mBallDiameter*Mathf.Cos(30) * 1.5f;  //the position out of sight
+		float t_MaxR  = GameMap.mBallDiameter*Mathf.Cos(30 * Mathf.Deg2Rad) * 1.5f;  //the position out of sight
 		if(distance < t_MaxR * mCenter.transform.localScale.x)
 		{
 			return string.Empty;
@@ -525,7 +524,7 @@ public class GameMap : MonoBehaviour {
 				for(int k = 0; k < (i+2); k++)
 				{
 					Vector3 ballPosition = GetBallLocalPosition(i,j,k);
-					ballPosition = mCenter.transform.position + (ballPosition - mCenter.transform.position)*mCenter.transform.localScale.x;
+					ballPosition = mCenter.transform.position + ballPosition*mCenter.transform.localScale.x;
 					ballPosition.z = mCenter.transform.position.z;
 					if(position.x > ballPosition.x - delta && position.x <= ballPosition.x + delta 
 						&& position.y >= ballPosition.y - delta && position.y < ballPosition.y + delta)
@@ -874,7 +873,8 @@ public class GameMap : MonoBehaviour {
 		switchList.Add(BallID(0,5,1));
 		foreach(string key in switchList)
 		{
-			if(mBallDic.ContainsKey(key) == false)
+			// A root already reached from an earlier one is not added again.
+			if(mBallDic.ContainsKey(key) == false || resultList.Contains(mBallDic[key]))
 			{
 				continue;
 			}

@@ -111,6 +111,8 @@ public class GameResultAwardItemPanel : MonoBehaviour
         title.SetActive(false);
         foreach (GameObject glow in m_Glows)
             glow.SetActive(false);
+        // An icon that LoadItemData hid stays hidden.
+        bool showIcon = m_ItemIcon.gameObject.activeSelf;
         m_ItemIcon.gameObject.SetActive(false);
         m_TextBg.SetActive(false);
         m_ReturnBtn.SetActive(false);
@@ -123,7 +125,7 @@ public class GameResultAwardItemPanel : MonoBehaviour
         foreach (GameObject glow in m_Glows)
             glow.SetActive(true);
 
-        m_ItemIcon.gameObject.SetActive(true);
+        m_ItemIcon.gameObject.SetActive(showIcon);
 
         yield return new WaitForSeconds(0.15f);
 

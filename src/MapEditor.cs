@@ -468,7 +468,8 @@ public class MapEditor : MonoBehaviour
 
     public void OnCreateOneBtn()
     {
-        if (mHoldingNewBall != null)
+        // A ball can only be placed on an open map.
+        if (mHoldingNewBall != null || mMap == null)
         {
             return;
         }
@@ -528,6 +529,8 @@ public class MapEditor : MonoBehaviour
             MapSnapshot shotshot = mSnapshotList[mSnapshotList.Count - 1];
             mMap.RestoreFromSnapshot(shotshot);
             mSnapshotList.Remove(shotshot);
+            mDirty = true;
+            UpdateColorCount();
         }
     }
     #endregion

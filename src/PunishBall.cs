@@ -51,8 +51,7 @@ public class PunishBall : MonoBehaviour {
                     Vector3 reduceDistance = forwardParam - mVelocity.normalized * v2;
                     transform.position = fromPos + reduceDistance;
                     mVelocity = Vector3.zero;
-                    // The action can run twice in one frame: once for a hit here and again below
-                    // if the ball is already 50 units from its start.
+                    // A hit stops the ball, so the 50-unit miss below does not run as well.
                     mCollisionAction(this, hit.collider.gameObject);
                 }
                 break;
@@ -65,7 +64,7 @@ public class PunishBall : MonoBehaviour {
             }
         }
         // 50距离视为未碰撞上中间的太阳
-        if((transform.position - mFromPos).magnitude >= 50) {
+        if((mVelocity.x != 0 || mVelocity.y != 0) && (transform.position - mFromPos).magnitude >= 50) {
             mVelocity = Vector3.zero;
             if(mCollisionAction != null) {
                 mCollisionAction(this, null);

@@ -309,6 +309,8 @@ public class Shooter : MonoBehaviour
                 if (!colorList.Contains(mQueue[i]))
                 {
                     mQueue[i] = colorList[Random.Range(0, colorList.Count)];
+                    // Entries beyond the display slots are not shown.
+                    if (i >= m_ShootingQueue.Length) continue;
                     iTween.MoveTo(m_ShootingQueue[i], mShootingBallsInitPos[i] + tmpDown, 0.1f);
                     yield return new WaitForSeconds(0.15f);
                     m_ShootingQueue[i].GetComponent<SpriteRenderer>().sprite = Ball.GetBallSprite(mQueue[i]);
@@ -349,6 +351,8 @@ public class Shooter : MonoBehaviour
                 if (!colorList.Contains(mQueue[i]))
                 {
                     mQueue[i] = colorList[Random.Range(0, colorList.Count)];
+                    // Entries beyond the display slots are not shown.
+                    if (i >= m_ShootingQueue.Length) continue;
                     iTween.MoveTo(m_ShootingQueue[i], mShootingBallsInitPos[i] + tmpDown, 0.1f);
                     yield return new WaitForSeconds(0.15f);
                     m_ShootingQueue[i].GetComponent<SpriteRenderer>().sprite = Ball.GetBallSprite(mQueue[i]);

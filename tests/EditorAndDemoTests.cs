@@ -91,6 +91,22 @@ public class EditorAndDemoTests : GameTest
 		Assert.False(Editor.m_DirtySign.activeSelf);
 	}
 
+	// A map centred off the origin: a held ball goes to the slot tapped, and saving keeps the centre.
+	[Fact]
+	public void AMapCentredOffTheOriginPlacesAHeldBallOnTheTappedSlotAndSavesItsCentre()
+	{
+		string file = Path.Combine(mTemp, "Assets", "Resources", "Map", "3.bytes");
+		File.WriteAllText(file, File.ReadAllText(file).Replace("[0.0,0.0,0.0]", "[0.5,1.0,0.0]"));
+		Player.Start("MapEditor");
+		Run("wait 0.1");
+		Prompt("button Open", "3");
+		Drag("0_1_1");
+		Run("button Delete", "button Add", "click " + P("0_1_1"));
+		Assert.NotNull(B("0_1_1"));
+		Run("button Save", "wait 0.05");
+		Assert.StartsWith("{\"Center\":{\"Position\":[0.5,1.0,0.0]}", File.ReadAllText(file));
+	}
+
 	[Theory]
 	[InlineData("call MapEditor OnCreateMapBtn", "", "Error: Name can't be null")]
 	[InlineData("call MapEditor OnCreateMapBtn", "abc", "Error: Map name must be equal with map id. Number only")]

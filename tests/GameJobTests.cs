@@ -169,6 +169,7 @@ public class GameJobTests : LevelTest
 		Enter(10);
 		ItemMgr.mInstance.mItemDataMap[ItemMgr.SpinItemID].mItemCnt = 0;
 		Ball changing = Map.GetBall("1_5_1");
+		Assert.StartsWith("Changing_", changing.m_MaskLayerFramAnim.mFrames[0].texture.name);
 		EColorType colour = changing.mColorType;
 		int free = Map.GetNeibourBalls("1_4_1", true).Count - Map.GetNeibourBalls("1_4_1").Count;
 		ShootAt(Map.GetBall("1_2_1"));
