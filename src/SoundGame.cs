@@ -197,8 +197,8 @@ public class SoundGame : MonoBehaviour
 
 
     /// <summary>
-    /// About 2.7 s of waits, then turns beyond the threshold carry over. Example: 205 at threshold
-    /// 200 leaves 5.
+    /// About 2.7 s of waits; with the item, turns beyond the threshold carry over. Example: 205 at
+    /// threshold 200 leaves 5.
     /// </summary>
     IEnumerator AddItemProcess()
     {
