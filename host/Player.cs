@@ -1,4 +1,4 @@
-// The player's commands (shared/DESIGN.md, "The player"): wait, scene, press/move/release/click, call, key, button,
+// The player's commands: wait, scene, press/move/release/click, call, key, button,
 // type, dump, mobile. The tests drive the game through the same commands.
 using System;
 using System.Globalization;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J20 the map editor and J21 the Umeng demo screens. The editor reads and saves "Assets/Resources/Map/<id>.bytes"
+// The map editor and the Umeng demo screens. The editor reads and saves "Assets/Resources/Map/<id>.bytes"
 // relative to the working directory, so each test runs in a temp folder holding a copy of the shipped maps.
 public class EditorAndDemoTests : GameTest
 {

@@ -87,11 +87,11 @@ public abstract class LevelTest : GameTest
 	}
 }
 
-// J12-J19: a level played frame by frame through the player's input.
+// A level played frame by frame through the player's input.
 public class GameJobTests : LevelTest
 {
 	[Fact]
-	public void J12_ReadyShowsTheLevelThenGameLoadsTheMapAndSpinsTheCore()
+	public void ReadyShowsTheLevelThenGameLoadsTheMapAndSpinsTheCore()
 	{
 		PlayerPrefs.SetInt("StarCnt_1", 3);
 		PlayerPrefs.SetInt("StarCnt_2", 2);
@@ -114,7 +114,7 @@ public class GameJobTests : LevelTest
 	}
 
 	[Fact]
-	public void J13_PressAimsAndRotatesTheCannonReleaseFiresTheNextColourAndTheLaserBounces()
+	public void PressAimsAndRotatesTheCannonReleaseFiresTheNextColourAndTheLaserBounces()
 	{
 		PlayerPrefs.SetInt("StarCnt_1", 3);
 		Enter(3);
@@ -145,7 +145,7 @@ public class GameJobTests : LevelTest
 	}
 
 	[Fact]
-	public void J14_AGreenShotSnapsClearsTheBoardAndEarnsStarsFishAndPraise()
+	public void AGreenShotSnapsClearsTheBoardAndEarnsStarsFishAndPraise()
 	{
 		Enter(1, 2);
 		Shoot(360, 640);
@@ -164,7 +164,7 @@ public class GameJobTests : LevelTest
 	}
 
 	[Fact]
-	public void J15_IcyBombFreezesSplittingAndChangingBallsActEachTurnAndABombLosesOfferingToBuyASpin()
+	public void IcyBombFreezesSplittingAndChangingBallsActEachTurnAndABombLosesOfferingToBuyASpin()
 	{
 		Enter(10);
 		ItemMgr.mInstance.mItemDataMap[ItemMgr.SpinItemID].mItemCnt = 0;
@@ -194,7 +194,7 @@ public class GameJobTests : LevelTest
 	}
 
 	[Fact]
-	public void J16_HittingTheCoreWinsSavesStarsAndScoreAndThreeStarsContinue()
+	public void HittingTheCoreWinsSavesStarsAndScoreAndThreeStarsContinue()
 	{
 		Enter(1, 2);
 		Shoot(360, 640);
@@ -215,7 +215,7 @@ public class GameJobTests : LevelTest
 	}
 
 	[Fact]
-	public void J17_ABallAtTheWallLosesAndTheSpinItemSweepsTheOuterBallsToContinue()
+	public void ABallAtTheWallLosesAndTheSpinItemSweepsTheOuterBallsToContinue()
 	{
 		Enter(18);
 		Until(() => Map.mBallDic.Values.Any(b => b.mLayer == 3 && b.mIndex == 0 && b.transform.position.y < 0f
@@ -237,7 +237,7 @@ public class GameJobTests : LevelTest
 	}
 
 	[Fact]
-	public void J18_SpinHasCountCoolDownAndLimitTheLockedLaserTipsAndCountsAreSaved()
+	public void SpinHasCountCoolDownAndLimitTheLockedLaserTipsAndCountsAreSaved()
 	{
 		Enter(3);
 		Run("call LaserBtn OnItemClicked");
@@ -260,7 +260,7 @@ public class GameJobTests : LevelTest
 	}
 
 	[Fact]
-	public void J19_TheMenuOpensShopAndShareAndReturnsToTheLevelPage()
+	public void TheMenuOpensShopAndShareAndReturnsToTheLevelPage()
 	{
 		Enter(3);
 		Run("call GameMenuBtn ToggleSubmenu", "wait 0.5");

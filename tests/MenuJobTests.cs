@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J2-J11: the menu's jobs driven through the scenes as the player drives them, then the rules they rest on.
+// The menu's jobs driven through the scenes as the player drives them, then the rules they rest on.
 public class MenuJobTests : GameTest
 {
 	static string T(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
@@ -34,7 +34,7 @@ public class MenuJobTests : GameTest
 	static void TakeAward() { Run("call AwardMgr OnTakeAwardBtn", "call AwardMgr OnCloseBtn", "call AwardMgr OnCloseBtn"); }
 
 	[Fact]
-	public void J2_StartPageShowsSerialGoesToLevelsAndQuits()
+	public void StartPageShowsSerialGoesToLevelsAndQuits()
 	{
 		AwardTaken(0, 1);
 		Menu();
@@ -58,7 +58,7 @@ public class MenuJobTests : GameTest
 	}
 
 	[Fact]
-	public void J3_DailyRewardGrantsBothItemsOnceADay()
+	public void DailyRewardGrantsBothItemsOnceADay()
 	{
 		Menu();
 		Assert.True(On("AwardMgr/AwardCoverLayer") && On("AwardMgr/EveryDayTask/TakeAwardBtn"));
@@ -81,7 +81,7 @@ public class MenuJobTests : GameTest
 	}
 
 	[Fact]
-	public void J4_FreeGiftGrantsAnItemOfEachAndComesBackAfterTwentySeconds()
+	public void FreeGiftGrantsAnItemOfEachAndComesBackAfterTwentySeconds()
 	{
 		Menu();
 		int spins = Items(1), lasers = Items(2);
@@ -100,7 +100,7 @@ public class MenuJobTests : GameTest
 	}
 
 	[Fact]
-	public void J5_LevelPageShowsSavesScrollsAndLoadsAnOpenLevel()
+	public void LevelPageShowsSavesScrollsAndLoadsAnOpenLevel()
 	{
 		AwardTaken(0, 1);
 		Stars(2, 3, 2);
@@ -128,7 +128,7 @@ public class MenuJobTests : GameTest
 	}
 
 	[Fact]
-	public void J6_ShopFailsUnpaidBuysPaidAndGivesAnItemOfEachForAnAd()
+	public void ShopFailsUnpaidBuysPaidAndGivesAnItemOfEachForAnAd()
 	{
 		AwardTaken(0, 1);
 		LevelPage();
@@ -159,7 +159,7 @@ public class MenuJobTests : GameTest
 	static int TaskState(string task) { return Pref("Task:mState:" + task); }
 
 	[Fact]
-	public void J7_TaskIsTriggeredAcceptedFinishedAndAwardedOnce()
+	public void TaskIsTriggeredAcceptedFinishedAndAwardedOnce()
 	{
 		AwardTaken(0, 1);
 		Stars(1, 3);
@@ -196,7 +196,7 @@ public class MenuJobTests : GameTest
 	}
 
 	[Fact]
-	public void J8_SoundGameGrantsTheFirstItemAtOneHundredTurns()
+	public void SoundGameGrantsTheFirstItemAtOneHundredTurns()
 	{
 		Set("SG:CurRotationCount", 99);
 		Menu();
@@ -213,7 +213,7 @@ public class MenuJobTests : GameTest
 
 	// Only the third menu entry of a run asks: No hides the dialog, Yes (in a new run) opens the store.
 	[Fact]
-	public void J9_RateDialogOnTheThirdMenuEntryOpensTheStore()
+	public void RateDialogOnTheThirdMenuEntryOpensTheStore()
 	{
 		Menu();
 		Assert.False(Shows("RateMgr/RateUI", 1));
@@ -240,7 +240,7 @@ public class MenuJobTests : GameTest
 	}
 
 	[Fact]
-	public void J10_LevelGuideShowsWithNoStarsAndClosesOnATapAfterASecond()
+	public void LevelGuideShowsWithNoStarsAndClosesOnATapAfterASecond()
 	{
 		AwardTaken(0, 1);
 		Menu();
@@ -254,7 +254,7 @@ public class MenuJobTests : GameTest
 	}
 
 	[Fact]
-	public void J11_ShareOpensTheChannelUrlAndLeaderboardDoesNothing()
+	public void ShareOpensTheChannelUrlAndLeaderboardDoesNothing()
 	{
 		AwardTaken(0, 1);
 		Menu();
@@ -267,7 +267,7 @@ public class MenuJobTests : GameTest
 	}
 
 	[Fact]
-	public void J10_ShowOnceUnlockGuideStaysClosed()
+	public void ShowOnceUnlockGuideStaysClosed()
 	{
 		AwardTaken(0, 1);
 		Stars(10, 3);

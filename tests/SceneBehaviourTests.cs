@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J22: scene behaviours that nothing in src calls: those no scene holds added to an object and driven by frames, the
+// Scene behaviours that nothing in src calls: those no scene holds added to an object and driven by frames, the
 // others in the player's scenes.
 public class SceneBehaviourTests : LevelTest
 {

@@ -2,7 +2,7 @@ using StaticData;
 using UnityEngine;
 using Xunit;
 
-// J1: start-up through Start and Award to the menu, the saves kept across runs, and the static tables.
+// Start-up through Start and Award to the menu, the saves kept across runs, and the static tables.
 public class StartupTests : GameTest
 {
 	[Fact]

@@ -1,5 +1,5 @@
 // The scenes the player registers: builders (not scene files) that create the objects and components the
-// scripts expect and set the serialized fields their code reads (shared/DESIGN.md, "Scenes").
+// scripts expect and set the serialized fields their code reads.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
