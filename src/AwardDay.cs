@@ -166,11 +166,11 @@ public class AwardMgr : MonoBehaviour
             m_Coverlayer.gameObject.SetActive(false);
         }
 
-        // mRecord is false only between showing item 1 and item 2, so closing the first dialog
+        // mRecord is false only between showing the spin and the laser item, so closing the first dialog
         // shows the second item.
         if (!mRecord)
         {
-            AwardItem(2);
+            AwardItem(ItemMgr.LaserItemID);
             if (mSeventhday)
             {
                 mLastAwardDayNumber = 0;
@@ -189,7 +189,7 @@ public class AwardMgr : MonoBehaviour
     /// </summary>
     public void  AwardItem( ushort  itemID)
     {
-        if (itemID == 1)
+        if (itemID == ItemMgr.SpinItemID)
         {
             mRecord = false;
         }
@@ -205,7 +205,7 @@ public class AwardMgr : MonoBehaviour
         m_ItemCont.text = mLastAwardDayNumber.ToString();
         ItemMgr.mInstance.AddItem(itemID, mLastAwardDayNumber);
 
-        if (itemID == 2)
+        if (itemID == ItemMgr.LaserItemID)
         {
             mRecord = true;
         }
@@ -216,7 +216,7 @@ public class AwardMgr : MonoBehaviour
     {
         DateTime today = System.DateTime.Now;
         // Date and streak are saved after AwardItem, so a failure there leaves today unclaimed.
-        AwardItem(1);
+        AwardItem(ItemMgr.SpinItemID);
        
         CryptoPrefs.SetInt("LastAward_Year", today.Year);
         CryptoPrefs.SetInt("LastAward_Month", today.Month);

@@ -45,13 +45,12 @@ public class Ball : MonoBehaviour
 
     #region COLORS
     /// <summary>
-    /// One sprite per color value, indexed by the EColorType cast to int. The size 11 must match
-    /// the loop bound below and the color table.
+    /// One sprite per color value, indexed by the EColorType cast to int.
     /// </summary>
-    private static Sprite[] sBallColorSprites = new Sprite[11];
+    private static Sprite[] sBallColorSprites = new Sprite[(int)EColorType.Max];
 
     /// <summary>
-    /// Loads all 11 sprites from Resources/Balls, named after the enum values, on first use. A
+    /// Loads all the sprites from Resources/Balls, named after the enum values, on first use. A
     /// missing texture throws there, and slot 0 stays null, so the next call retries the whole
     /// load.
     /// </summary>
@@ -60,7 +59,7 @@ public class Ball : MonoBehaviour
         // Slot 0 acts as the "already loaded" flag for the whole array.
         if (sBallColorSprites[0] == null)
         {
-            for (int i = 0; i < 11; i++)
+            for (int i = 0; i < (int)EColorType.Max; i++)
             {
                 Texture2D tex = Resources.Load("Balls/" + (EColorType)i) as Texture2D;
 
@@ -88,7 +87,7 @@ public class Ball : MonoBehaviour
     {
         if (mBallTypeColor == null)
         {
-            mBallTypeColor = new Color[11];
+            mBallTypeColor = new Color[(int)EColorType.Max];
 
             mBallTypeColor[0] = Color.black;
             // Channels are given as 0..255 bytes and scaled to Unity's 0..1 floats. For example,

@@ -60,11 +60,11 @@ public class FreeGiftBag : MonoBehaviour {
 
 	public void OnOkBtn () {
 		AdManager.ShowAwardedAd(() => {
-			// Restores time scale in case the ad paused the game, before granting one of item 1
-			// and item 2.
+			// Restores time scale in case the ad paused the game, before granting one spin
+			// and one laser item.
 			Time.timeScale = 1.0f;
-			ItemMgr.mInstance.AddItem(1, 1);
-			ItemMgr.mInstance.AddItem(2, 1);
+			ItemMgr.mInstance.AddItem(ItemMgr.SpinItemID, 1);
+			ItemMgr.mInstance.AddItem(ItemMgr.LaserItemID, 1);
 		}, null, false);
 	}
 

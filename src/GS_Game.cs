@@ -135,7 +135,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		mMap.GetCenter().GetComponent<Rigidbody> ().AddForceAtPosition (new Vector3 (UnityEngine.Random.Range (3.0F, 5.0F), 0, 0), Vector3.up);
 
 		// 激光炮提示
-		if (ItemMgr.mInstance.GetItemCnt(2) > 0 && GameLogic.sLevelID > 2)
+		if (ItemMgr.mInstance.GetItemCnt(ItemMgr.LaserItemID) > 0 && GameLogic.sLevelID > 2)
 		{
 			Invoke ("ShowUseLaserTip", 1.0F);
 		}
@@ -781,7 +781,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 	
 	private void OnBallWillCollideEvent(object param)
 	{
-		if (ItemMgr.mInstance.GetItemCnt(1) > 0)
+		if (ItemMgr.mInstance.GetItemCnt(ItemMgr.SpinItemID) > 0)
 		{
 			m_UseSpinTip.Show ();
 		}
@@ -1069,7 +1069,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		}
 
 		// Undoes the loss so play can go on: result reset, reason cleared, rotation unfrozen, and
-		// one item 1 used.
+		// one spin item used.
 		GameLogic.mInstance.mGameResult = EGameResult.NotYet;
 		mGameLoseReason = string.Empty;
 		BallCenter center = mMap.GetCenter();
@@ -1077,7 +1077,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		{
 			center.GetComponent<Rigidbody>().freezeRotation = false;
 		}
-		ItemMgr.mInstance.UseItem(1);
+		ItemMgr.mInstance.UseItem(ItemMgr.SpinItemID);
 	}
 	#endregion Button inputs
 }

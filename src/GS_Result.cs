@@ -190,9 +190,9 @@ public class GS_Result : LogicStateBase
         }
 
 
-        // Item 1 is the spin item; when its per-level use limit is reached, the spin offer and tip
+        // When the spin item's per-level use limit is reached, the spin offer and tip
         // are hidden and the fallen octopus shows instead.
-        bool canUseSpin = (!ItemMgr.mInstance.IsItemUseCountCurLevelReachedLimitation(1));
+        bool canUseSpin = (!ItemMgr.mInstance.IsItemUseCountCurLevelReachedLimitation(ItemMgr.SpinItemID));
 
 
 
@@ -230,7 +230,7 @@ public class GS_Result : LogicStateBase
 
             // Owned spin items take priority; with none, purchase is offered if in-app purchase is
             // enabled, otherwise a rewarded ad.
-            int itemCount = ItemMgr.mInstance.GetItemCnt(1);
+            int itemCount = ItemMgr.mInstance.GetItemCnt(ItemMgr.SpinItemID);
             if (itemCount > 0)
             {
                 m_Lose_UseSpinItemUI.SetActive(true);
@@ -270,9 +270,9 @@ public class GS_Result : LogicStateBase
                 Debug.Log("!!!!!!!!!!!!!!!!!!!! OnAdContinueBtn=>ShowAwardedAd");
                 Time.timeScale = 1.0f;
 
-                ItemMgr.mInstance.AddItem(1, 1);
+                ItemMgr.mInstance.AddItem(ItemMgr.SpinItemID, 1);
 
-                    ItemMgr.mInstance.AddItem(2, 1);
+                    ItemMgr.mInstance.AddItem(ItemMgr.LaserItemID, 1);
 
                 // Fires the same event as a purchase so OnBuyItemSuccess refreshes the loss panel
                 // with the new item count.
@@ -287,7 +287,7 @@ public class GS_Result : LogicStateBase
         // unchanged.
         if (m_LoseUI.activeInHierarchy)
         {
-            int itemCount = ItemMgr.mInstance.GetItemCnt(1);
+            int itemCount = ItemMgr.mInstance.GetItemCnt(ItemMgr.SpinItemID);
             if (itemCount > 0)
             {
                 m_Lose_UseSpinItemUI.SetActive(true);

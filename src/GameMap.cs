@@ -251,7 +251,7 @@ public class GameMap : MonoBehaviour {
 		// colours, e.g. pool {3} with count 3 becomes {3,1,2}.
 		if(mRandColorList.Count < levelData.mBallColorCount)
 		{
-			for(int i = 1; i < 11; i++)
+			for(int i = 1; i < (int)EColorType.Max; i++)
 			{
 				EColorType colorType = (EColorType)i;
 				if(mRandColorList.Contains(colorType) == false)

@@ -189,8 +189,8 @@ public class ItemMgr : MonoBehaviour {
         string itemList = CryptoPrefs.GetString("ItemData", string.Empty);
         if (itemList == string.Empty)
         {
-            AddItem(1, 1); //spin item
-            AddItem(2, 1);  //laser item
+            AddItem(SpinItemID, 1);
+            AddItem(LaserItemID, 1);
         }
         else
         {

@@ -59,9 +59,8 @@ public class MapEditor : MonoBehaviour
 
         m_ColorTypeDropdown.ClearOptions();
         List<Dropdown.OptionData> list_colortype = new List<Dropdown.OptionData>();
-        // Eleven colour options, indices 0 to 10, cast directly to EColorType; InputCmd sets these
-        // same indices by number.
-        for (int i = 0; i < 11; ++i)
+        // One colour option per EColorType value below Max, the index cast directly to EColorType.
+        for (int i = 0; i < (int)EColorType.Max; ++i)
         {
             string colorname = ((EColorType)i).ToString();
             Sprite colorsprite = Ball.GetBallSprite((EColorType)i);
@@ -545,85 +544,85 @@ public class MapEditor : MonoBehaviour
             // exact "ib" reaches icy bomb. The indices match the dropdown order set in Start.
             if (cmd == "stone" || cmd.StartsWith("st"))
             {
-                m_BallTypeDropdown.value = 2;
+                m_BallTypeDropdown.value = (int)EBallType.Stone;
             }
             else if (cmd == "bomb" || cmd.StartsWith("bo"))
             {
-                m_BallTypeDropdown.value = 3;
+                m_BallTypeDropdown.value = (int)EBallType.Bomb;
             }
             else if (cmd == "ice" || cmd.StartsWith("ic"))
             {
-                m_BallTypeDropdown.value = 1;
+                m_BallTypeDropdown.value = (int)EBallType.Ice;
             }
             else if (cmd == "rand" || cmd.StartsWith("ra"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 0;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.Rand;
             }
             else if (cmd == "red" || cmd.StartsWith("re"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 2;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.Red;
             }
             else if (cmd == "green" || cmd.StartsWith("gr"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 1;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.Green;
             }
             else if (cmd == "yellow" || cmd.StartsWith("ye"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 4;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.Yellow;
             }
             else if (cmd == "purple" || cmd.StartsWith("pu"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 3;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.Purple;
             }
             else if (cmd == "blue" || cmd.StartsWith("bl"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 6;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.Blue;
             }
             else if (cmd == "deepblue" || cmd.StartsWith("de") || cmd == "db")
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 5;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.DeepBlue;
             }
             else if (cmd == "brown" || cmd.StartsWith("br"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 7;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.Brown;
             }
             else if (cmd == "orange" || cmd.StartsWith("or"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 8;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.Orange;
             }
             else if (cmd == "pink" || cmd.StartsWith("pi"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 9;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.Pink;
             }
             else if (cmd == "white" || cmd.StartsWith("wh"))
             {
-                m_BallTypeDropdown.value = 0;
-                m_ColorTypeDropdown.value = 10;
+                m_BallTypeDropdown.value = (int)EBallType.Color;
+                m_ColorTypeDropdown.value = (int)EColorType.White;
             }
             else if (cmd == "change" || cmd.StartsWith("ch"))
             {
-                m_BallTypeDropdown.value = 6;
-                m_ColorTypeDropdown.value = 0;
+                m_BallTypeDropdown.value = (int)EBallType.Changing;
+                m_ColorTypeDropdown.value = (int)EColorType.Rand;
             }
             else if (cmd == "split" || cmd.StartsWith("sp"))
             {
-                m_BallTypeDropdown.value = 5;
-                m_ColorTypeDropdown.value = 0;
+                m_BallTypeDropdown.value = (int)EBallType.Spliting;
+                m_ColorTypeDropdown.value = (int)EColorType.Rand;
             }
             else if (cmd == "ib" || cmd.StartsWith("icyb"))
             {
-                m_BallTypeDropdown.value = 4;
-                m_ColorTypeDropdown.value = 0;
+                m_BallTypeDropdown.value = (int)EBallType.IcyBomb;
+                m_ColorTypeDropdown.value = (int)EColorType.Rand;
             }
             else
             {

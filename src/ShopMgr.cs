@@ -133,21 +133,21 @@ public class ShopMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores normal time scale before granting one of item 1 and one of item 2, the same IDs
-    /// shown as spin and laser counts.
+    /// Restores normal time scale before granting one spin and one laser item, the
+    /// counts shown.
     /// </summary>
     void AwardForWatchAdAtShop()
     {
         Time.timeScale = 1.0f;
-        ItemMgr.mInstance.AddItem(1, 1);
-        ItemMgr.mInstance.AddItem(2, 1);
+        ItemMgr.mInstance.AddItem(ItemMgr.SpinItemID, 1);
+        ItemMgr.mInstance.AddItem(ItemMgr.LaserItemID, 1);
         UpdateShowAdBtn();
         UpdateItemCount();
     }
     void UpdateItemCount()
     {
-        m_SpinCount.text = ItemMgr.mInstance.GetItemCnt(1).ToString();
-        m_LaserCount.text = ItemMgr.mInstance.GetItemCnt(2).ToString();
+        m_SpinCount.text = ItemMgr.mInstance.GetItemCnt(ItemMgr.SpinItemID).ToString();
+        m_LaserCount.text = ItemMgr.mInstance.GetItemCnt(ItemMgr.LaserItemID).ToString();
     }
 
     /// <summary>

@@ -26,9 +26,9 @@ public class TaskInfoAwardCount : MonoBehaviour
                 return;
             }
             foreach (Task.TaskAward taskAward in task.mTaskAwards) {
-                if (taskAward.mItemID == 1) { 
+                if (taskAward.mItemID == ItemMgr.SpinItemID) { 
                     m_SpinCount.text = taskAward.mItemCount.ToString();
-                } else if (taskAward.mItemID == 2) {
+                } else if (taskAward.mItemID == ItemMgr.LaserItemID) {
                     m_LaserCount.text = taskAward.mItemCount.ToString();
                 }
             }           
