@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SceneMgr;
 using StaticData;
 using StaticData.Data;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SceneMgr;
 using StaticData;
 using UnityEngine.UI;
 

@@ -46,7 +46,3 @@ public class ScreenSwitchBlackout : MonoBehaviour
         m_BlackImage.color = new Color(0, 0, 0, alpha);
     }
 }
-
-namespace SceneMgr
-{
-}
