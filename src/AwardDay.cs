@@ -53,7 +53,7 @@ public class AwardMgr : MonoBehaviour
 
     public GameObject m_HealthAdvisory;
 
-    private int mcloseindex;
+    private int mCloseCount;
 
     public int m_AwardTipPerDay = 1;
 
@@ -76,14 +76,14 @@ public class AwardMgr : MonoBehaviour
         int year = CryptoPrefs.GetInt("LastAward_Year",2000);
         int month =CryptoPrefs.GetInt("LastAward_Month", 1);
         int day = CryptoPrefs.GetInt("LastAward_Day", 1);
-        DateTime lasttoday = new DateTime(year, month, day);
+        DateTime lastAwardDay = new DateTime(year, month, day);
 
         DateTime today = System.DateTime.Now;
 
         mLastAwardDayNumber = CryptoPrefs.GetInt("LastAwardDayNumber", 0);
         // Today's reward already claimed: the stored number is one past the claimed day, so it is
         // shown after decrementing; 0 means day 7 was just claimed and the streak was reset.
-        if (lasttoday.Year == today.Year && lasttoday.Month == today.Month && lasttoday.Day == today.Day)
+        if (lastAwardDay.Year == today.Year && lastAwardDay.Month == today.Month && lastAwardDay.Day == today.Day)
         {
             //已经领取过
             m_checkmark.gameObject.SetActive(true);
@@ -121,8 +121,8 @@ public class AwardMgr : MonoBehaviour
 
             // Days counts whole elapsed time from midnight of the last claim, so any time on the
             // day after counts as 1.
-            System.TimeSpan day1 = today - lasttoday;
-            if (day1.Days >= 2)
+            System.TimeSpan sinceLastAward = today - lastAwardDay;
+            if (sinceLastAward.Days >= 2)
             {
                 mLastAwardDayNumber = 0;
             }
@@ -155,13 +155,13 @@ public class AwardMgr : MonoBehaviour
     {
         // The first close follows the claim item dialog; only from the second close does the panel
         // slide down.
-        mcloseindex++;
+        mCloseCount++;
         m_AwardDialog.SetActive(false);
 
         m_checkmark.gameObject.SetActive(true);
 
         
-        if (mcloseindex>1) {
+        if (mCloseCount>1) {
             m_EverydayTaskAniamtion.Play("EveryDayTaskDown");
             m_Coverlayer.gameObject.SetActive(false);
         }
@@ -196,7 +196,7 @@ public class AwardMgr : MonoBehaviour
         m_AwardDialog.SetActive(true);
         StaticData.Data.ItemData itemdata = StaticData.StaticDataMgr.mInstance.mItemDataMap[itemID];
         m_ItemIcon.gameObject.SetActive(true);
-        m_ItemIcon.sprite= ItemMgr.GetItemBigIcon((ushort)itemID);
+        m_ItemIcon.sprite= ItemMgr.GetItemBigIcon(itemID);
         m_ItemIcon.SetNativeSize();
         string des = string.Empty;
         des = des + "<size=30><color=yellow>" + StaticData.StringMgr.Get(itemdata.mDispName) + "</color></size>\n";

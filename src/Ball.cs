@@ -493,7 +493,7 @@ public class Ball : MonoBehaviour
     /// Cache of frame sprites keyed by resource name, shared by all three frame setups and kept for
     /// the life of the process.
     /// </summary>
-    private static Dictionary<string, Sprite> sSplitFramesDic = new Dictionary<string, Sprite>();
+    private static Dictionary<string, Sprite> sFrameSpritesDic = new Dictionary<string, Sprite>();
 
     private void SetupSplitBallImageFrames()
     {
@@ -508,7 +508,7 @@ public class Ball : MonoBehaviour
             // The key includes the color, so each color has its own four cached frames.
             string frameName = "Split_" + mColorType.ToString() + "_" + i ;
 
-            if (!sSplitFramesDic.ContainsKey(frameName))
+            if (!sFrameSpritesDic.ContainsKey(frameName))
             {
                 try
                 {
@@ -520,7 +520,7 @@ public class Ball : MonoBehaviour
                         new Vector2(0.5f, 0.5f),
                         100);
 
-                    sSplitFramesDic.Add(frameName, sprite);
+                    sFrameSpritesDic.Add(frameName, sprite);
                 }
                 catch (Exception ex)
                 {
@@ -528,9 +528,9 @@ public class Ball : MonoBehaviour
                 }
             }
 
-            if (sSplitFramesDic.ContainsKey(frameName))
+            if (sFrameSpritesDic.ContainsKey(frameName))
             {
-                Sprite frameSprite = sSplitFramesDic[frameName];
+                Sprite frameSprite = sFrameSpritesDic[frameName];
                 m_MaskLayerFramAnim.mFrames[i] = frameSprite;
             }
         }
@@ -551,7 +551,7 @@ public class Ball : MonoBehaviour
         {
             string frameName = "Changing_" + mColorType.ToString() + "_" + i;
 
-            if (!sSplitFramesDic.ContainsKey(frameName))
+            if (!sFrameSpritesDic.ContainsKey(frameName))
             {
                 try
                 {
@@ -563,7 +563,7 @@ public class Ball : MonoBehaviour
                         new Vector2(0.5f, 0.5f),
                         100);
 
-                    sSplitFramesDic.Add(frameName, sprite);
+                    sFrameSpritesDic.Add(frameName, sprite);
                 }
                 catch (Exception ex)
                 {
@@ -571,9 +571,9 @@ public class Ball : MonoBehaviour
                 }
             }
 
-            if (sSplitFramesDic.ContainsKey(frameName))
+            if (sFrameSpritesDic.ContainsKey(frameName))
             {
-                Sprite frameSprite = sSplitFramesDic[frameName];
+                Sprite frameSprite = sFrameSpritesDic[frameName];
                 m_MaskLayerFramAnim.mFrames[i] = frameSprite;
             }
         }
@@ -591,7 +591,7 @@ public class Ball : MonoBehaviour
         for (int i = 0; i < m_MaskLayerFramAnim.mFrames.Length; ++i)
         {
             string frameName = "IcyBomb_" + i;
-            if (!sSplitFramesDic.ContainsKey(frameName))
+            if (!sFrameSpritesDic.ContainsKey(frameName))
             {
                 try
                 {
@@ -603,7 +603,7 @@ public class Ball : MonoBehaviour
                         new Vector2(0.5f, 0.5f),
                         100);
 
-                    sSplitFramesDic.Add(frameName, sprite);
+                    sFrameSpritesDic.Add(frameName, sprite);
                 }
                 catch(Exception ex)
                 {
@@ -611,9 +611,9 @@ public class Ball : MonoBehaviour
                 }
             }
 
-            if (sSplitFramesDic.ContainsKey(frameName))
+            if (sFrameSpritesDic.ContainsKey(frameName))
             {
-                Sprite frameSprite = sSplitFramesDic[frameName];
+                Sprite frameSprite = sFrameSpritesDic[frameName];
                 m_MaskLayerFramAnim.mFrames[i] = frameSprite;
             }
         }

@@ -32,9 +32,9 @@ public class BatteryRotate : MonoBehaviour {
             // Clamps the pointer to no lower than the pivot, so aim stays in the upper half and
             // the angle stays within -90 to 90.
             pos2.y = Mathf.Max(pos1.y, pos2.y);
-            Vector3 eulerAngles = pos2 - pos1;
-            eulerAngles.z = 0;
-            float angle = Vector3.Angle(Vector3.right, eulerAngles) - 90.0F;
+            Vector3 aimDir = pos2 - pos1;
+            aimDir.z = 0;
+            float angle = Vector3.Angle(Vector3.right, aimDir) - 90.0F;
             Vector3 rotation = mRectTrans.localRotation.eulerAngles;
             rotation.z = angle;
             mRectTrans.localRotation = Quaternion.Euler(rotation);

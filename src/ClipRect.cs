@@ -38,10 +38,10 @@ public class ClipObj : MonoBehaviour
 		for (int i = 0; i < gameObject.transform.childCount; i++)
 		{
 			GameObject child = gameObject.transform.GetChild(i).gameObject;
-			ClipObj component = child.GetComponent<ClipObj>();
-			if (component != null)
+			ClipObj childClip = child.GetComponent<ClipObj>();
+			if (childClip != null)
 			{
-				component.SetClipScreenRect(rect);
+				childClip.SetClipScreenRect(rect);
 			}
 		}
 	}
@@ -78,11 +78,11 @@ public class ClipRect : MonoBehaviour
 			Rect rect = guiTexture.GetScreenRect();
 			// Pixels become screen fractions; a 200 px wide rect on an 800 px screen gives width
 			// 0.25.
-			Rect rect2 = new Rect(rect.x / screenWidth, rect.y / screenHeight,
+			Rect screenRect = new Rect(rect.x / screenWidth, rect.y / screenHeight,
 																rect.width / screenWidth, rect.height / screenHeight);
 			if (clipRootObj != null)
 			{
-				clipRootObj.SetClipScreenRect(rect2);
+				clipRootObj.SetClipScreenRect(screenRect);
 			}
 		}
 		else
@@ -90,19 +90,18 @@ public class ClipRect : MonoBehaviour
 			SpriteRenderer spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
 			if (spriteRenderer != null)
 			{
-				Vector3 vector = Camera.main.WorldToScreenPoint(spriteRenderer.bounds.max);
-				Vector3 vector2 = Camera.main.WorldToScreenPoint(spriteRenderer.bounds.min);
-				Rect rect2;
-				rect2 = new Rect();
-				rect2.x = vector2.x / screenWidth;
-				rect2.y = vector2.y / screenHeight;
+				Vector3 screenMax = Camera.main.WorldToScreenPoint(spriteRenderer.bounds.max);
+				Vector3 screenMin = Camera.main.WorldToScreenPoint(spriteRenderer.bounds.min);
+				Rect screenRect = new Rect();
+				screenRect.x = screenMin.x / screenWidth;
+				screenRect.y = screenMin.y / screenHeight;
 				// Width and height are positive only when bounds.max projects right of and above
 				// bounds.min.
-				rect2.width = (vector.x - vector2.x) / screenWidth;
-				rect2.height = (vector.y - vector2.y) / screenHeight;
+				screenRect.width = (screenMax.x - screenMin.x) / screenWidth;
+				screenRect.height = (screenMax.y - screenMin.y) / screenHeight;
 				if (clipRootObj != null)
 				{
-					clipRootObj.SetClipScreenRect(rect2);
+					clipRootObj.SetClipScreenRect(screenRect);
 				}
 			}
 		}

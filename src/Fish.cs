@@ -52,7 +52,7 @@ public  class Fish : MonoBehaviour{
 		}
 	}
 
-    public void Rush(Vector3 dangrousPos)
+    public void Rush(Vector3 dangerPos)
     {
         // Ignores new danger while already fleeing.
         if (mRushing)
@@ -66,7 +66,7 @@ public  class Fish : MonoBehaviour{
         Vector3 toPos = transform.position;
         bool flip = false;
 
-        if (bounds.Contains(dangrousPos))
+        if (bounds.Contains(dangerPos))
         {
             mRushing = true;
             StopCoroutine(mSwimCoroutine);
@@ -75,7 +75,7 @@ public  class Fish : MonoBehaviour{
             // if it had been facing it.
             if (transform.localScale.x > 0)
             {
-                if (dangrousPos.x > transform.position.x)
+                if (dangerPos.x > transform.position.x)
                 {
                     flip = true;
                     toPos.x -= 2.0f;
@@ -87,7 +87,7 @@ public  class Fish : MonoBehaviour{
             }
             else
             {
-                if (dangrousPos.x < transform.position.x)
+                if (dangerPos.x < transform.position.x)
                 {
                     flip = true;
                     toPos.x += 2.0f;

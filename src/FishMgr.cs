@@ -103,9 +103,9 @@ public class FishMgr : MonoBehaviour {
     private void CreateFirstCenterFish() {
         GameObject fish = GameObject.Instantiate(mInstance.m_StarPrefab);
         fish.name = "Fish" + (mFishList.Count + 1);
-        CenterFish spider = fish.GetComponent<CenterFish>();
-        spider.mIndex = mFishList.Count;
-        mFishList.Add(spider);
+        CenterFish centerFish = fish.GetComponent<CenterFish>();
+        centerFish.mIndex = mFishList.Count;
+        mFishList.Add(centerFish);
         fish.transform.SetParent(m_SharRotationPoint.transform);
         SetFishTransform(fish, m_CenterFishTrans_1[0]);
     }
@@ -136,7 +136,7 @@ public class FishMgr : MonoBehaviour {
     /// <summary>
     /// Arrival slot is taken from the three-fish layout; null once three fish exist.
     /// </summary>
-    private Transform GetNextFishCenterTranform() {
+    private Transform GetNextFishCenterTransform() {
         if(mFishList.Count == 0) {
             return m_CenterFishTrans_3[0];
         } else if(mFishList.Count == 1) {
@@ -179,7 +179,7 @@ public class FishMgr : MonoBehaviour {
                 CenterFish newFish = fish.GetComponent<CenterFish>();
                 newFish.mIndex = mInstance.mFishList.Count;
                 // Read before Add so the slot matches the count before this fish joins.
-                Transform prevTrans = mInstance.GetNextFishCenterTranform();
+                Transform destTrans = mInstance.GetNextFishCenterTransform();
                 Vector3 scorePos = ScoreBar.GetStarWorldPos(mInstance.mFishList.Count) + new Vector3(0, 0, mInstance.mMapCenter.transform.position.z - 0.5f);
                 // m_ScoreBarTrans is reused as a scratch transform to hold the spawn pose.
                 mInstance.m_ScoreBarTrans.position = scorePos;
@@ -187,7 +187,7 @@ public class FishMgr : MonoBehaviour {
                 mInstance.SetFishTransform(fish, mInstance.m_ScoreBarTrans);
                 newFish.mIndex = mInstance.mFishList.Count;
                 mInstance.mFishList.Add(newFish);
-                newFish.ToMapCenter(prevTrans, index * 0.3f, ()=> {
+                newFish.ToMapCenter(destTrans, index * 0.3f, ()=> {
                     mInstance.OnFishMovedToCenter(newFish);
                 });
                 fishNum --;

@@ -22,18 +22,18 @@ public class FreeGiftBag : MonoBehaviour {
 	   int month = CryptoPrefs.GetInt ("GetfreeProps_Month", 1);
 	   int day = CryptoPrefs.GetInt ("GetfreeProps_Day", 1);
 		
-		System.DateTime begintime  = new System.DateTime(year,month,day);
+		System.DateTime lastDay  = new System.DateTime(year,month,day);
 
-		System.DateTime endtime = System.DateTime.Now;
+		System.DateTime today = System.DateTime.Now;
 		// Any day other than the stored one resets the close count and stores today.
-		if (begintime.Date != endtime.Date) {
+		if (lastDay.Date != today.Date) {
 			gameObject.SetActive(true);
 			
 			mClicks = 0;
 			CryptoPrefs.SetInt("Numberoffreegiftpackagesavailable", 0);
-			CryptoPrefs.SetInt ("GetfreeProps_Year", endtime.Year);
-			CryptoPrefs.SetInt ("GetfreeProps_Month", endtime.Month);
-			CryptoPrefs.SetInt ("GetfreeProps_Day", endtime.Day);
+			CryptoPrefs.SetInt ("GetfreeProps_Year", today.Year);
+			CryptoPrefs.SetInt ("GetfreeProps_Month", today.Month);
+			CryptoPrefs.SetInt ("GetfreeProps_Day", today.Day);
 			CryptoPrefs.Save();
 		}
 		if (mClicks >= 5) {

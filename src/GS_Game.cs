@@ -54,7 +54,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 					// and the shooter refilled; otherwise the queue is advanced with 0.
 					if(Shooter.QueueCount ==0)
 					{
-					AddPunishBallsAddFillShooter();
+					AddPunishBallsAndFillShooter();
 
 					}else
 					{
@@ -416,7 +416,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		{
 			if(Shooter.QueueCount ==0)
 			{
-				AddPunishBallsAddFillShooter();
+				AddPunishBallsAndFillShooter();
 				
 			}else
 			{
@@ -461,7 +461,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 			mFlyBall = null;
 			if(Shooter.QueueCount ==0)
 			{
-				AddPunishBallsAddFillShooter();
+				AddPunishBallsAndFillShooter();
 				
 			}else
 			{
@@ -496,7 +496,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 				TipOf3Stars.Show(new Action(()=>{
 					if(Shooter.QueueCount ==0)
 					{
-						AddPunishBallsAddFillShooter();
+						AddPunishBallsAndFillShooter();
 						
 					}else
 					{
@@ -532,7 +532,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 
 			if(Shooter.QueueCount ==0)
 			{
-				AddPunishBallsAddFillShooter();
+				AddPunishBallsAndFillShooter();
 				
 			}else
 			{
@@ -548,19 +548,19 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 	/// are collected separately and never extend it. Contains() keeps each ball once, which also
 	/// stops the recursion looping.
 	/// </summary>
-	private void CalculateComboBalls(string centerBall, List<Ball> comboBalls, List<Ball> icyBalls)
+	private void CalculateComboBalls(string centerBallID, List<Ball> comboBalls, List<Ball> icyBalls)
 	{
 		if (mMap == null)
 		{
 			return;
 		}
-		Ball ballNew = mMap.GetBall (centerBall);
+		Ball ballNew = mMap.GetBall (centerBallID);
 		if (ballNew == null)
 		{
 			return;
 		}
 		
-		List<string> neiBalls = mMap.GetNeibourBalls(centerBall);
+		List<string> neiBalls = mMap.GetNeibourBalls(centerBallID);
 		foreach (string neibourID in neiBalls)
 		{
 			Ball ball = mMap.GetBall(neibourID);
@@ -687,7 +687,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		yield return null;
 	}
 	
-	private void AddPunishBallsAddFillShooter()
+	private void AddPunishBallsAndFillShooter()
 	{
 		// Penalty balls from an earlier miss must all land before more are added.
 		if (mPunishBalls.Count > 0)
@@ -712,10 +712,9 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 				RaycastHit hit;
 				if (Physics.Raycast (ray, out hit, 1000, LayerMask.GetMask("Wall")))
 				{
-					Vector3 pos = Vector3.zero;
 					// Starts at 90% of the distance to the wall, just inside it, then flies back
 					// toward the core.
-					pos = ray.origin + ray.direction.normalized * hit.distance * 0.9F;
+					Vector3 pos = ray.origin + ray.direction.normalized * hit.distance * 0.9F;
 					Vector3 dir = -ray.direction.normalized;
 					// 创建球动画，并设置到游戏的渲染层，修改层属性，冒充FlyBall
 					Ball ball = CreateABallObj(EBallType.Color, color, pos, "PunishBall");
@@ -787,15 +786,15 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		}
 	}
 
-	IEnumerator ShakeBall(Ball ball, Vector3 shakeDirInLocalSpcace)
+	IEnumerator ShakeBall(Ball ball, Vector3 shakeDirInLocalSpace)
 	{
 		GameObject centerObj = mMap.GetCenter().gameObject;
 		Vector3 ballDestLocalPos = ball.gameObject.transform.localPosition;
 		Vector3 ballCurPos = ballDestLocalPos;
-		Vector3 moveDir = shakeDirInLocalSpcace.normalized;
+		Vector3 moveDir = shakeDirInLocalSpace.normalized;
 		// Bounce amplitude is half the snap distance, with a 0.05 floor. Each swing reverses and
 		// shrinks by 0.6, over 6 swings: 0.05, 0.03, 0.018 and so on.
-		float maxMoveDistance = shakeDirInLocalSpcace.magnitude * 0.5F;	/// 可以分块球全反射
+		float maxMoveDistance = shakeDirInLocalSpace.magnitude * 0.5F;	/// 可以分块球全反射
 		maxMoveDistance = Mathf.Max (0.05F, maxMoveDistance);
 		float moveSpeed = 4.0F;
 		int moveCount = 0;
@@ -990,7 +989,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		eff.transform.position = mMap.GetCenter().transform.position + new Vector3(0, 0, -0.1F);
 		SoundMgr.PlaySoundEffect ("UseSpinItem", 1.0F);
 		GameObject.Destroy(eff, 5.0F);
-		float angularSpeed = 1.07F;
+		float speedUpFactor = 1.07F;
 		Rigidbody centerRigidbody = mMap.GetCenter().GetComponent<Rigidbody>();
 		Vector3 angularVelocity = centerRigidbody.angularVelocity;
 		angularVelocity.z = 1;
@@ -998,7 +997,7 @@ public class GS_Game : LogicStateBase, IFlyBallEventDelegate
 		// removed.
 		while (angularVelocity.z < 35)
 		{
-			angularVelocity.z *= angularSpeed;
+			angularVelocity.z *= speedUpFactor;
 			centerRigidbody.angularVelocity = angularVelocity;
 			yield return null;
 		}

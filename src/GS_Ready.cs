@@ -15,7 +15,7 @@ public class GS_Ready : LogicStateBase
 	void Start () 
     {
         GameObject prefab = H.GetResource(GameLogic.sLevelData.mMapName, "SceneBg") as GameObject;
-        GameObject go = Object.Instantiate(prefab) as GameObject;
+        GameObject go = Object.Instantiate(prefab);
         go.transform.parent = m_SceneBg.transform;
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;

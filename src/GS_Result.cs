@@ -40,7 +40,7 @@ public class GS_Result : LogicStateBase
 
     public Slider m_Win_AutoNextProgress;
 
-    float mAutoNextTimeElasped = 0;
+    float mAutoNextTimeElapsed = 0;
     const float mAutoNextMaxTime= 2.5f;
 
 
@@ -104,13 +104,11 @@ public class GS_Result : LogicStateBase
     {
 
         Vector3 rot = m_Lose_UseSpinItemBg.transform.rotation.eulerAngles;
-        float oldrot = rot.z;
 
         // Spins the spin-item background clockwise at 100 degrees per second, independent of frame
         // rate.
         rot.z += -100.0f * Time.deltaTime;
 
-        float newrot = rot.z;
 
 
         m_Lose_UseSpinItemBg.transform.rotation = Quaternion.Euler(rot);
@@ -468,7 +466,6 @@ public class GS_Result : LogicStateBase
             // Copies of the loop index so each callback keeps its own star index instead of the
             // final value.
             int si = i;
-            float waitTime = fishDelay[i];
             FishMgr.CenterFishMoveToStar(i, m_WinStarFishDestTrans[i], fishDelay[i],
                 () =>
                 {
@@ -637,13 +634,13 @@ public class GS_Result : LogicStateBase
         if (CanAutoNext())
         {
             m_Win_AutoNextProgress.gameObject.SetActive(true);
-            mAutoNextTimeElasped = 0.0f;
+            mAutoNextTimeElapsed = 0.0f;
             // Fills the bar over 2.5 seconds and then continues by itself; leaving the state stops
             // this coroutine.
-            while (mAutoNextTimeElasped < mAutoNextMaxTime)
+            while (mAutoNextTimeElapsed < mAutoNextMaxTime)
             {
-                float value = mAutoNextTimeElasped / mAutoNextMaxTime;
-                mAutoNextTimeElasped += Time.deltaTime;
+                float value = mAutoNextTimeElapsed / mAutoNextMaxTime;
+                mAutoNextTimeElapsed += Time.deltaTime;
 
                 m_Win_AutoNextProgress.value = value;
 
@@ -699,10 +696,8 @@ public class GS_Result : LogicStateBase
         AdManager.ShowAwardedAd(
             () =>
             {
-                // Saves three stars for the level and lights every star; oldStar is read but not
-                // used.
-                int oldStar = GlobalData.GetLevelStars((ushort)GameLogic.sLevelID);
-                GlobalData.SetLevelStars((ushort)GameLogic.sLevelID, 3);
+                // Saves three stars for the level and lights every star.
+                GlobalData.SetLevelStars(GameLogic.sLevelID, 3);
 
                 foreach (GameObject star in m_Win_Stars)
                 {

@@ -29,7 +29,7 @@ public enum EBallType
 }
 
 //背景音乐播放方式
-public enum EBmgPlayType
+public enum EBgmPlayType
 {
     EBPT_Rand,      //随机播放
 }

@@ -84,7 +84,7 @@ public class GameMap : MonoBehaviour {
 		mMapName = mapName;
 		
 		GameObject t_CenterPrefab = Resources.Load("BallPrefabs/Center") as GameObject;
-		GameObject centerObject = (GameObject)Instantiate(t_CenterPrefab);
+		GameObject centerObject = Instantiate(t_CenterPrefab);
 		centerObject.name = "BallCenter";
 		centerObject.transform.parent = gameObject.transform;
 		centerObject.transform.position = pos;
@@ -92,7 +92,7 @@ public class GameMap : MonoBehaviour {
 		mCenter = centerObject.GetComponent<BallCenter>();
 		
 		GameObject t_bgPrefab = Resources.Load("BallPrefabs/Ice Background") as GameObject;
-		iceBg = (GameObject)Instantiate(t_bgPrefab);
+		iceBg = Instantiate(t_bgPrefab);
 		iceBg.transform.parent = centerObject.transform;
 		iceBg.transform.position = new Vector3(pos.x, pos.y, 1);
 		iceBg.transform.localScale *= UIAdapter.ScaleRatio;
@@ -233,7 +233,7 @@ public class GameMap : MonoBehaviour {
 		/// figure out color
 		/// for editor map , has no Level data , the color list must be added to there by hand
 		/// 
-		ushort levelNum = (ushort)ushort.Parse(mapName);
+		ushort levelNum = ushort.Parse(mapName);
 		
 		
 		// mapName must parse as a ushort or the Parse above throws; with no level data only Red is
@@ -267,9 +267,9 @@ public class GameMap : MonoBehaviour {
 		
 		// Balls are created only after the colour pool is final, because Rand colours draw from
 		// it.
-		foreach(BallSignificantData data2 in resultList)
+		foreach(BallSignificantData ballData in resultList)
 		{
-			CreateANewBall(data2.mBallType, data2.mColorType, data2.mLayer, data2.mPhase, data2.mIndex);
+			CreateANewBall(ballData.mBallType, ballData.mColorType, ballData.mLayer, ballData.mPhase, ballData.mIndex);
 		}
 		
 		Debug.Log("Map Loaded:" + mapName);
@@ -515,7 +515,7 @@ public class GameMap : MonoBehaviour {
 
 		// Each slot's hit area is a square half a diameter each side, scaled with the centre; the
 		// first slot found in loop order wins.
-		float delta = mBallDiameter * 1 *0.5f * mCenter.transform.localScale.x;
+		float delta = mBallDiameter *0.5f * mCenter.transform.localScale.x;
 		// Search is limited to layers 0 to 19; points beyond return an empty ID.
 		for(int i = 0; i < 20; i++)
 		{
@@ -961,7 +961,7 @@ public class GameMap : MonoBehaviour {
 		
 		foreach(Ball ball in allBalls)
 		{
-			FrameAnim tmp = ball.transform.Find("Mask").GetComponent<FrameAnim>();
+			FrameAnim maskAnim = ball.transform.Find("Mask").GetComponent<FrameAnim>();
 			if(ball.mBallType == EBallType.Changing)
 			{
 				int randIndex = Random.Range(0, mRandColorList.Count);
@@ -990,9 +990,9 @@ public class GameMap : MonoBehaviour {
 			{
 				// The first free neighbour slot in GetNeibourBalls order receives the split; a
 				// fully surrounded ball does not split.
-				List<string> neigbours = GetNeibourBalls(ball.mLayer, ball.mPhase, ball.mIndex,true);
+				List<string> neighbours = GetNeibourBalls(ball.mLayer, ball.mPhase, ball.mIndex,true);
 				string splitSlot = string.Empty;
-				foreach(string id in neigbours){
+				foreach(string id in neighbours){
 					Ball neighbourBall = GetBall(id);
 					if(neighbourBall == null)
 					{
@@ -1022,8 +1022,8 @@ public class GameMap : MonoBehaviour {
 					Ball newBall = CreateANewBall(EBallType.Color, colorType, layer, phase, index);
 					
 					//play anim
-					tmp.Play();
-					tmp.mEndActionType = FrameAnim.EAnimEndAction.KeepFirst;
+					maskAnim.Play();
+					maskAnim.mEndActionType = FrameAnim.EAnimEndAction.KeepFirst;
 					
 					StartCoroutine(ProcessSplitBallAnim(ball,newBall));
 				}

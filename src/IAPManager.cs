@@ -19,15 +19,15 @@ public class IAPManager : MonoBehaviour
         switch (VersionInfo.mCurChannel)
         {
             case EChannel.Oppo:
-                OppoMgr oppoPlugin = gameObject.AddComponent<OppoMgr>(); ;
+                OppoMgr oppoPlugin = gameObject.AddComponent<OppoMgr>();
                 mCurIapPlugin = oppoPlugin;
                 break;
             case EChannel.Vivo:
-                VivoMgr vivoPlugin = gameObject.AddComponent<VivoMgr>(); ;
+                VivoMgr vivoPlugin = gameObject.AddComponent<VivoMgr>();
                 mCurIapPlugin = vivoPlugin;
                 break;
             case EChannel.Mi:
-                MiMgr miPlugin = gameObject.AddComponent<MiMgr>(); ;
+                MiMgr miPlugin = gameObject.AddComponent<MiMgr>();
                 mCurIapPlugin = miPlugin;
                 break;
             default:

@@ -40,8 +40,8 @@ public class IOHelper
         {
             // FileMode.Open fails on a missing file, giving null rather than an empty reader.
             FileStream _fs = new FileStream(filePathName, FileMode.Open);
-            BinaryReader bw = new BinaryReader(_fs);
-            return bw;
+            BinaryReader br = new BinaryReader(_fs);
+            return br;
         }
         catch (Exception errStr)
         {

@@ -195,9 +195,9 @@ public class LevelScroller : MonoBehaviour
         float bgOffset = m_LevelBgRoot_MaxY - m_LevelBgRoot_MinY;
 
         float factor = (m_LevelIconRoot.transform.localPosition.y - m_LevelIconRoot_MinY) / iconOffset;
-        float tmp = m_LevelBgRoot_MinY + bgOffset * factor;
+        float bgRootY = m_LevelBgRoot_MinY + bgOffset * factor;
         Vector3 bgRootPos = m_LevelBgRoot.transform.localPosition;
-        bgRootPos.y = Mathf.Max(tmp, m_LevelBgRoot_MinY);
+        bgRootPos.y = Mathf.Max(bgRootY, m_LevelBgRoot_MinY);
         bgRootPos.y = Mathf.Min(bgRootPos.y, m_LevelBgRoot_MaxY);
         m_LevelBgRoot.transform.localPosition = bgRootPos;
     }
@@ -260,9 +260,9 @@ public class LevelScroller : MonoBehaviour
 
             // Temporary objects put the icon and the screen centre under the route's grandparent,
             // so their y difference can be added directly to the icon root's local y.
-            GameObject teleportObj = new GameObject("tmpLevelIcon");
-            teleportObj.transform.position = curLevel.position;
-            teleportObj.transform.parent = curRoute.parent.parent;
+            GameObject levelIconObj = new GameObject("tmpLevelIcon");
+            levelIconObj.transform.position = curLevel.position;
+            levelIconObj.transform.parent = curRoute.parent.parent;
 
             // z is only the distance used for the conversion; it is then replaced by the icon's z,
             // and only y is used.
@@ -272,11 +272,11 @@ public class LevelScroller : MonoBehaviour
             destPosObj.transform.position = screenCenter;
             destPosObj.transform.parent = curRoute.parent.parent;
 
-            float offsetY = destPosObj.transform.localPosition.y - teleportObj.transform.localPosition.y;
+            float offsetY = destPosObj.transform.localPosition.y - levelIconObj.transform.localPosition.y;
 
             // Both objects are removed after localPosition has already been read.
             GameObject.Destroy(destPosObj);
-            GameObject.Destroy(teleportObj);
+            GameObject.Destroy(levelIconObj);
 
             Vector3 iconRootPos = m_LevelIconRoot.transform.localPosition;
             iconRootPos.y += offsetY;

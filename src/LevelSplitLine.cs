@@ -27,8 +27,8 @@ public class LevelSplitLine : MonoBehaviour
 
         // The parent's name must be "<text>_<number>", or int.Parse throws. Example: route 2 gives
         // curLevel 20 and next level 21.
-        string[] s = transform.parent.name.Split("_".ToCharArray());
-        int routeIndex = int.Parse(s[1]);
+        string[] nameParts = transform.parent.name.Split("_".ToCharArray());
+        int routeIndex = int.Parse(nameParts[1]);
         mNextLevelNumber = routeIndex * 10 + 1;
 
         ushort curLevel = (ushort)(routeIndex * 10);
@@ -43,8 +43,8 @@ public class LevelSplitLine : MonoBehaviour
                 m_Tip_Cn.SetActive(false);
             } else {
                 m_StarCountText.gameObject.SetActive(true);
-                int li = Mathf.Max(0, nextLockData.mNeedStarCount - GlobalData.StarCount);
-                m_StarCountText.text = li.ToString();
+                int starsNeeded = Mathf.Max(0, nextLockData.mNeedStarCount - GlobalData.StarCount);
+                m_StarCountText.text = starsNeeded.ToString();
             }
         } else {
             gameObject.SetActive(false);

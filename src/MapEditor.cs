@@ -168,15 +168,15 @@ public class MapEditor : MonoBehaviour
             {
                 // The snapshot is taken before creation so Undo removes just this ball.
                 SaveSnapshot();//保存快照，用以撤消创建球操作
-                // Ball ids have the form "col_row_layer", e.g. "3_5_0" gives col 3, row 5, layer
-                // 0.
+                // Ball ids have the form "layer_phase_index", e.g. "3_5_0" gives layer 3, phase 5,
+                // index 0.
                 string[] sp= ballid.Split("_".ToCharArray());
-                int col = int.Parse(sp[0]);
-                int row = int.Parse(sp[1]);
-                int layer = int.Parse(sp[2]);
+                int layer = int.Parse(sp[0]);
+                int phase = int.Parse(sp[1]);
+                int index = int.Parse(sp[2]);
                 EBallType balltype = mHoldingNewBall.GetComponent<Ball>().mBallType;
                 EColorType colortype = mHoldingNewBall.GetComponent<Ball>().mColorType;
-                mMap.CreateANewBall(balltype, colortype, col, row , layer);
+                mMap.CreateANewBall(balltype, colortype, layer, phase , index);
             }
             GameObject.Destroy(mHoldingNewBall);
             mHoldingNewBall = null;
@@ -259,9 +259,9 @@ public class MapEditor : MonoBehaviour
         if (mapgo != null)
             GameObject.Destroy(mapgo);
 
-        GameObject _mapgo = new GameObject("GameMap");
-        _mapgo.transform.position = Vector3.zero;
-        mMap = _mapgo.AddComponent<GameMap>();
+        GameObject newMapGo = new GameObject("GameMap");
+        newMapGo.transform.position = Vector3.zero;
+        mMap = newMapGo.AddComponent<GameMap>();
         mMap.InitEmptyMap(mapName, Vector3.zero);
 
         UpdateColorCount();
@@ -481,8 +481,8 @@ public class MapEditor : MonoBehaviour
         mHoldingNewBall.transform.position = pos;
         EBallType balltype = (EBallType)m_BallTypeDropdown.value;
         EColorType colortype = (EColorType)m_ColorTypeDropdown.value;
-        Ball _ball = mHoldingNewBall.GetComponent<Ball>();
-        _ball.SetBallType(balltype, colortype);
+        Ball ball = mHoldingNewBall.GetComponent<Ball>();
+        ball.SetBallType(balltype, colortype);
         UpdateColorCount();
     }
     #endregion
@@ -525,9 +525,9 @@ public class MapEditor : MonoBehaviour
     {
         if (mMap != null && mSnapshotList.Count > 0)
         {
-            MapSnapshot shotshot = mSnapshotList[mSnapshotList.Count - 1];
-            mMap.RestoreFromSnapshot(shotshot);
-            mSnapshotList.Remove(shotshot);
+            MapSnapshot snapshot = mSnapshotList[mSnapshotList.Count - 1];
+            mMap.RestoreFromSnapshot(snapshot);
+            mSnapshotList.Remove(snapshot);
             mDirty = true;
             UpdateColorCount();
         }

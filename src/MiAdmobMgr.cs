@@ -6,7 +6,7 @@ public class MiAdmobMgr : MonoBehaviour, IAdMgr
     public static MiAdmobMgr mInstance = null;
 
     System.Action mAwardedAdSuccess = null;
-    System.Action mAwardedAdFailded = null;
+    System.Action mAwardedAdFailed = null;
     System.Action mInterstitialCloseAction = null;
 
     AndroidJavaClass mJavaClass = null;
@@ -41,7 +41,7 @@ public class MiAdmobMgr : MonoBehaviour, IAdMgr
     {
         mJavaClass.CallStatic("ShowInterstitial");
         mAwardedAdSuccess = succAction;
-        mAwardedAdFailded = failedAction;
+        mAwardedAdFailed = failedAction;
     }
 
     public void ShowBanner()
@@ -56,7 +56,7 @@ public class MiAdmobMgr : MonoBehaviour, IAdMgr
     public void ShowInterstitial(System.Action onCloseAction)
     {
 		mAwardedAdSuccess = onCloseAction;
-		mAwardedAdFailded = null;
+		mAwardedAdFailed = null;
         mJavaClass.CallStatic("ShowInterstitial");
     }
     public void CloseInterstitial()

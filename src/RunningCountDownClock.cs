@@ -49,7 +49,7 @@ public class RunningCountDownClock : MonoBehaviour
 			// Fires only on whole-second drops, e.g. 3.02 to 2.98 shows 2; no text is set at
 			// start.
 			if(leftSec!=curSec){
-				// changed Perrer sec
+				// changed per sec
 				mTime = leftTime;
 				UpdateTimeText();
 				// Callback

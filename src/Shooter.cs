@@ -131,7 +131,7 @@ public class Shooter : MonoBehaviour
             }
         }
 
-        Vector3 tmpDown = new Vector3(2.0f, 2.0f);
+        Vector3 tmpOffset = new Vector3(2.0f, 2.0f);
         for (int i = 0; i < m_ShootingQueue.Length; ++i)
         {
             if (i < mQueue.Count)
@@ -143,7 +143,7 @@ public class Shooter : MonoBehaviour
                 if (!m_ShootingQueue[i].activeInHierarchy)
                 {
                     m_ShootingQueue[i].SetActive(true);
-                    m_ShootingQueue[i].transform.position = mShootingBallsInitPos[i] + tmpDown;
+                    m_ShootingQueue[i].transform.position = mShootingBallsInitPos[i] + tmpOffset;
                     iTween.MoveTo(m_ShootingQueue[i], mShootingBallsInitPos[i], 0.3f);
 
                     yield return new WaitForSeconds(0.05f);
@@ -371,18 +371,18 @@ public class Shooter : MonoBehaviour
     {
         if (mInstance == null) return;
 
-        Vector3 screenPos = Camera.main.ScreenToWorldPoint(mousePos);
+        Vector3 aimPos = Camera.main.ScreenToWorldPoint(mousePos);
         Vector3 battery = mInstance.m_ShootingQueue[0].transform.position;
         // Aim is clamped to no lower than the battery, and the z is pushed slightly forward so the
         // line draws in front of the balls.
-        screenPos.y = Mathf.Max(screenPos.y, battery.y);
+        aimPos.y = Mathf.Max(aimPos.y, battery.y);
         battery.z += 0.01f;
-        screenPos.z = battery.z;
+        aimPos.z = battery.z;
 
         List<Vector3> lineList = new List<Vector3>();
         lineList.Add(battery);
         Vector3 from = battery;
-        Vector3 dir = (screenPos - battery).normalized;
+        Vector3 dir = (aimPos - battery).normalized;
         int layerMask = LayerMask.GetMask("Wall", "BallCenter", "Ball"); // Wall or BallCenter or Ball
         // Point budget: without reflection the line is the start point plus one hit, with
         // reflection it can bounce twice.

@@ -30,11 +30,11 @@ public class SoundGame : MonoBehaviour
     private bool mAnimating;
 
     private float mSpeed = 15;
-    private float mMaxSoundVolum = 1;
+    private float mMaxSoundVolume = 1;
     private int mMaxAwardCountPerDay = 3;
 
     private float mSpeedDelta = 0;
-    private AudioClip mRecorededClip;
+    private AudioClip mRecordedClip;
     private float mCheckAudioTime = 0;
     private float mCurVolumeProgress;
 
@@ -60,8 +60,8 @@ public class SoundGame : MonoBehaviour
     {
         // Offline credit is one turn per 12 minutes since the last disable, capped at the current
         // threshold. Example: 2 hours away adds 10 turns.
-        long lv = CryptoPrefs.GetLong("SG:QuitTime", 0);
-        if (lv == 0) {
+        long quitTimeBinary = CryptoPrefs.GetLong("SG:QuitTime", 0);
+        if (quitTimeBinary == 0) {
             return;
         }
 
@@ -69,10 +69,10 @@ public class SoundGame : MonoBehaviour
             return;
         }
 
-        DateTime dt = DateTime.FromBinary(lv);
-        TimeSpan diff = DateTime.Now - dt;
-        double n = diff.TotalSeconds / (12 * 60);
-        mCurRotationCount = mCurRotationCount + Mathf.Max(0, (int)n);
+        DateTime quitTime = DateTime.FromBinary(quitTimeBinary);
+        TimeSpan diff = DateTime.Now - quitTime;
+        double offlineTurns = diff.TotalSeconds / (12 * 60);
+        mCurRotationCount = mCurRotationCount + Mathf.Max(0, (int)offlineTurns);
         mCurRotationCount = Mathf.Min(mCurRotationCount, mRotationMaxCount[mCurAwardCount]);
     }
 
@@ -145,8 +145,8 @@ public class SoundGame : MonoBehaviour
         m_RotationCount.text = mCurRotationCount.ToString();
 
         m_ItemIcon.sprite = m_ProtuctionItemIcons[mCurItemIdx];
-        ushort ItemID = m_ProductionItemIDs[mCurItemIdx];
-        int itemCount = ItemMgr.mInstance.GetItemCnt(ItemID);
+        ushort itemID = m_ProductionItemIDs[mCurItemIdx];
+        int itemCount = ItemMgr.mInstance.GetItemCnt(itemID);
         m_ItemCount.text = itemCount.ToString();
 
         if (progress >= 1.0f) {

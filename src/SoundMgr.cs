@@ -10,7 +10,7 @@ public class SoundMgr : MonoBehaviour
 {
     public static SoundMgr mInstance = null;
 
-    public EBmgPlayType m_GameBgmPlayType = EBmgPlayType.EBPT_Rand;
+    public EBgmPlayType m_GameBgmPlayType = EBgmPlayType.EBPT_Rand;
 
     private AudioSource[] mSources = new AudioSource[2];    // indexed by ESoundType
 
@@ -36,7 +36,7 @@ public class SoundMgr : MonoBehaviour
     {
         if (newScene.name == "Menu") {
             PlayMusic(EBgmIndex.MENU);
-        } else if (newScene.name == "Game" && m_GameBgmPlayType == EBmgPlayType.EBPT_Rand) {
+        } else if (newScene.name == "Game" && m_GameBgmPlayType == EBgmPlayType.EBPT_Rand) {
             PlayMusic((EBgmIndex)Random.Range((int)EBgmIndex.GAME_LXL, (int)EBgmIndex.GAME_SL + 1));
         }
     }

@@ -18,17 +18,17 @@ public class TaskAwardPanel : MonoBehaviour
         m_UIObject.SetActive(false);
     }
     void OnEnable() {
-        EventMgr.AddEventHandler("TaskAwardItem", OnTaskWardItem);
+        EventMgr.AddEventHandler("TaskAwardItem", OnTaskAwardItem);
     }
 
     void OnDisable() {
-        EventMgr.RemoveEventHandler("TaskAwardItem", OnTaskWardItem);
+        EventMgr.RemoveEventHandler("TaskAwardItem", OnTaskAwardItem);
     }
    
     /// <summary>
     /// Replaces any rewards still queued from an earlier award.
     /// </summary>
-    public void OnTaskWardItem(System.Object param) {
+    public void OnTaskAwardItem(System.Object param) {
         mTaskAwards.Clear();
         Task.TaskAward[] taskAwards = param as Task.TaskAward[];
         foreach (Task.TaskAward taskAward in taskAwards) {

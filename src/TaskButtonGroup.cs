@@ -79,7 +79,7 @@ public class TaskButtonGroup : MonoBehaviour
                 int i = 0;
                 float itemHeight = 0;
                 foreach (Task task in TaskMgr.CurAvailableTaskList) {
-                   GameObject obj = (GameObject)GameObject.Instantiate(m_TaskMenu);
+                   GameObject obj = GameObject.Instantiate(m_TaskMenu);
                     obj.name = "TaskMenuPrefab" + i;
                     TaskInfoPanel panelComponent = obj.GetComponent<TaskInfoPanel>();
                     panelComponent.Load(task,m_MenuUpAnimation,mRefreshTaskMenu);

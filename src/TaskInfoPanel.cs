@@ -17,7 +17,7 @@ public class TaskInfoPanel : MonoBehaviour
     public GameObject							m_OkButton;
     
     private Task								mSingleTask = null;
-    private Animation							mTaskMenuDownAnimation;
+    private Animation							mMenuUpAnimation;
     
     public Text									m_LeftTimeText;
     public Text									m_ProgressText;
@@ -124,15 +124,15 @@ public class TaskInfoPanel : MonoBehaviour
     /// <summary>
     /// Must be called right after instantiation, before the first Start, or the row shows nothing.
     /// </summary>
-    public void Load(Task SingLetask,Animation TaskClose, TaskButtonGroup TaskDistroy) {
-        mSingleTask = SingLetask;
-        mTaskMenuDownAnimation = TaskClose;
-        mDeleteTaskMenu = TaskDistroy;
+    public void Load(Task task,Animation menuUpAnimation, TaskButtonGroup buttonGroup) {
+        mSingleTask = task;
+        mMenuUpAnimation = menuUpAnimation;
+        mTaskButtonGroup = buttonGroup;
     }
     #endregion
 
     #region UI Event Callbacks
-    TaskButtonGroup mDeleteTaskMenu;
+    TaskButtonGroup mTaskButtonGroup;
     public void OnOkBtn()
     {
         Task task = mSingleTask;
@@ -148,8 +148,8 @@ public class TaskInfoPanel : MonoBehaviour
 					gameObject.SetActive(false);
 				}
             }else{
-            mTaskMenuDownAnimation.Play("TaskMenuUp");
-                mDeleteTaskMenu.m_Closebtn.SetActive(false);}
+            mMenuUpAnimation.Play("TaskMenuUp");
+                mTaskButtonGroup.m_Closebtn.SetActive(false);}
         } else {
            gameObject.SetActive(false);
         }
@@ -189,14 +189,14 @@ public class TaskInfoPanel : MonoBehaviour
         if (task.mLeftTime < 0) {
             m_LeftTimeBgObj.gameObject.SetActive(false);
         }
-        long lefetSeconds = (long)task.mLeftTime;
+        long leftSeconds = (long)task.mLeftTime;
         // Over one day shows whole days rounded up, e.g. 90000 seconds shows 2.
-        if (lefetSeconds > 24 * 60 * 60) { 
-            long days = (lefetSeconds + 24 * 60 * 60 - 1) / (24 * 60 *60);
+        if (leftSeconds > 24 * 60 * 60) { 
+            long days = (leftSeconds + 24 * 60 * 60 - 1) / (24 * 60 *60);
             m_LeftTimeText.text = days.ToString() + (StringMgr.IsChinese? "天":"Day(s)");
         }
         else {
-            string leftTimeStr = H.GetTimeString((int)lefetSeconds);
+            string leftTimeStr = H.GetTimeString((int)leftSeconds);
             m_LeftTimeText.text = leftTimeStr;    
         }
     }
@@ -234,13 +234,13 @@ public class TaskInfoPanel : MonoBehaviour
         if (task != null) {
             if (task.mState == ETaskState.WaitingForAward) {
                 task.GetTaskAward();
-                mDeleteTaskMenu.m_ButtonAnim.Stop();
+                mTaskButtonGroup.m_ButtonAnim.Stop();
 
 
             }
         }
-        mDeleteTaskMenu.DeleteTaskMenu();
-        mDeleteTaskMenu.UpdateTaskMenuTrans();
+        mTaskButtonGroup.DeleteTaskMenu();
+        mTaskButtonGroup.UpdateTaskMenuTrans();
     }
 
     public void OnCloseBtn() {

@@ -26,23 +26,23 @@ public class UnlockMgr : MonoBehaviour
 	{
         foreach (KeyValuePair<ushort, LockData> kv in StaticDataMgr.mInstance.mLockDataMap)
 		{
-            LockData itemData = kv.Value;
+            LockData lockData = kv.Value;
 			// The first time an ID is seen, its state is only recorded and no LockStateChanged
 			// fires.
-			if (!mUnlockStateDic.ContainsKey(itemData.mID))
+			if (!mUnlockStateDic.ContainsKey(lockData.mID))
 			{
-				mUnlockStateDic.Add(itemData.mID, (GlobalData.StarCount >= itemData.mNeedStarCount));
+				mUnlockStateDic.Add(lockData.mID, (GlobalData.StarCount >= lockData.mNeedStarCount));
 			}
 			else
 			{
-				bool oldStatus = mUnlockStateDic[itemData.mID];
-				bool curStatus = GlobalData.StarCount >= itemData.mNeedStarCount;
+				bool oldStatus = mUnlockStateDic[lockData.mID];
+				bool curStatus = GlobalData.StarCount >= lockData.mNeedStarCount;
 				// The event fires only when a lock actually flips, and it carries that lock's
 				// LockData.
 				if(oldStatus != curStatus)
 				{
-					mUnlockStateDic[itemData.mID] = curStatus;
-					EventMgr.FireEvent("LockStateChanged", itemData);
+					mUnlockStateDic[lockData.mID] = curStatus;
+					EventMgr.FireEvent("LockStateChanged", lockData);
 				}
 			}
 		}
@@ -76,20 +76,20 @@ public class UnlockMgr : MonoBehaviour
         LockData nextLevelInfo = null;
         foreach (KeyValuePair<ushort, LockData> kv in StaticDataMgr.mInstance.mLockDataMap)
         {
-            LockData itemData = kv.Value;
-            if (itemData.mLockType != GlobalDefine.ELockType.Level)
+            LockData lockData = kv.Value;
+            if (lockData.mLockType != GlobalDefine.ELockType.Level)
                 continue;
-            if (itemData.mLockParam1 <= startLevel_Exclude || itemData.mLockParam1 > endLevel_Include)
+            if (lockData.mLockParam1 <= startLevel_Exclude || lockData.mLockParam1 > endLevel_Include)
                 continue;
-            if (!IsUnlocked(itemData.mID))
+            if (!IsUnlocked(lockData.mID))
             {
                 if (null == nextLevelInfo)
                 {
-                    nextLevelInfo = itemData;
+                    nextLevelInfo = lockData;
                 }
-                else if (itemData.mLockParam1 < nextLevelInfo.mLockParam1)
+                else if (lockData.mLockParam1 < nextLevelInfo.mLockParam1)
                 {
-                    nextLevelInfo = itemData;
+                    nextLevelInfo = lockData;
                 }
             }
         }

@@ -4,7 +4,7 @@ public class Walls : MonoBehaviour
 {
     public GameObject m_LeftWall;
     public GameObject m_RightWall;
-    public GameObject m_TopWall;  // Insterted in UI layer
+    public GameObject m_TopWall;  // Inserted in UI layer
     public GameObject m_BottomWall;
 
     public GameObject m_UIUpPanel;

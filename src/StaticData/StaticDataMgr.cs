@@ -72,7 +72,7 @@ namespace StaticData
         {
             // dic must be a Dictionary<ushort, ClassType>; any other type makes the cast yield
             // null.
-            Dictionary<ushort, ClassType> myType = dic as Dictionary<ushort, ClassType>;
+            Dictionary<ushort, ClassType> dataMap = dic as Dictionary<ushort, ClassType>;
             System.IO.BinaryReader br = null;
             System.IO.Stream binInput = OpenBinDataFile(filename);
             br = new System.IO.BinaryReader(binInput);
@@ -82,15 +82,15 @@ namespace StaticData
                 // Records carry no count, so reading runs until the stream ends.
                 while (true)
                 {
-                    ClassType instance = new ClassType();
-                    instance.ReadFromStream(br);
+                    ClassType record = new ClassType();
+                    record.ReadFromStream(br);
 
                     // A duplicate mID throws from Add and is not caught here, but finally still
                     // closes the streams.
-                    myType.Add(instance.mID, instance);
+                    dataMap.Add(record.mID, record);
                     if (process != null)
                     {
-                        process.Invoke(instance);
+                        process.Invoke(record);
                     }
                 }
             }
