@@ -166,8 +166,8 @@ public class AwardMgr : MonoBehaviour
             m_Coverlayer.gameObject.SetActive(false);
         }
 
-        // mRecord is false only between showing the spin and the laser item, so closing the first dialog
-        // shows the second item.
+        // mRecord is false only between showing the spin and the laser item, so closing the first
+        // dialog shows the second item.
         if (!mRecord)
         {
             AwardItem(ItemMgr.LaserItemID);

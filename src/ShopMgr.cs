@@ -133,8 +133,8 @@ public class ShopMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores normal time scale before granting one spin and one laser item, the
-    /// counts shown.
+    /// Restores normal time scale, grants one spin and one laser item, then refreshes the ad button
+    /// and the counts shown.
     /// </summary>
     void AwardForWatchAdAtShop()
     {
